@@ -1,0 +1,118 @@
+namespace MD2400SA.Data
+{
+    public enum ScannedStatus
+    {
+        NOT,
+        OK,
+        MULTI,
+        ABSENT
+    }
+    public enum PrintFlag
+    {
+        /// <summary>
+        /// Members carry no explicit values, so their numbers come from their order; inserting or
+        /// reordering a member shifts every later value.
+        /// </summary>
+        ZONE_1,
+        ZONE_2,
+        DETECTOR_TYPES,
+        ANALOG_VALUE,
+        DRIFT_VALUE,
+        GROUPS,
+        LEVELS,
+        FIRE_SCENARIO,
+        CONTROL,
+        GENERAL,
+        DOCU,
+        MONTH_OF_MANUFACTURE
+    }
+
+
+    public enum DetectorSelectionFlag
+    {
+        ADDRESS,
+        NAME,
+        TYPE,
+        MODE,
+        BEHAVIOUR,
+        GROUP,
+        LEVEL,
+        CONTROL,
+        SCANS,
+        LED,
+        EVAC,
+        GROUP_DEPENDANT,
+    }
+
+    public enum GroupSelectionFlag
+    {
+        NUMBER,
+        NAME,
+        CONTROL,
+        EVAC_DELAYED,
+        DETECTOR_COUNT
+    }
+
+    public enum LevelSelectionFlag
+    {
+        NUMBER,
+        NAME,
+        OPEN,
+        REST,
+        PRE,
+        ALARM1,
+        ALARM2,
+        SHORTC,
+        DETECTOR_COUNT
+    }
+
+
+    public enum ControlFlagGroup
+    {
+        DETECTOR,
+        GENERAL
+    }
+
+    public enum AnalogPurpose
+    {
+        ANALOG_VALUE,
+        DETECTORTEST
+    }
+
+    public enum PresentValue
+    {
+        /// <summary>
+        /// NONE is the default value, so an unset field reads as NONE rather than NO.
+        /// </summary>
+        NONE,
+        NO,
+        YES
+    }
+    public enum AnalogMarker
+    {
+        NONE,
+        ALARM_OFF,
+        ALARM_ON,
+        OBSERVATION_DETECTED,
+        STILL_ALARM,
+        NOT_SUPPORTED,
+    }
+
+    public enum SortDetectorTest
+    {
+        FOLLOWING_NUMBER,
+        ZONE
+    }
+
+
+    public enum LanguagePcConfig
+    {
+        /// <summary>
+        /// The values are Windows locale identifiers (LCIDs), so they can be cast straight to a
+        /// culture identifier.
+        /// </summary>
+        English = 1033,
+        French = 1036,
+        Dutch = 1043
+    }
+}

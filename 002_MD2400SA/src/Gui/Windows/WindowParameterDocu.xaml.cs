@@ -1,0 +1,113 @@
+using MisaVia;
+using MD2400SA.Data;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace MD2400SA.Gui.Windows
+{
+    public partial class WindowParameterDocu : WindowLanguage
+    {
+        private ParameterSA mParameter;
+        private PrintParameters mPrint;
+        private int mFilter;
+
+        public WindowParameterDocu(ParameterSA parameter)
+          : base(false, false)
+        {
+            InitializeComponent();
+            this.mPrint = new PrintParameters(null);
+            this.mParameter = parameter;
+            // All bits start set so every section is shown, matching the checkboxes, which all
+            // start checked.
+            this.mFilter = (int) ushort.MaxValue;
+            this.AddFilterValue(string.Format("{0} 1", (object) Singleton<PcConfig>.Instance.GetString("zone")), 0);
+            this.AddFilterValue(string.Format("{0} 2", (object) Singleton<PcConfig>.Instance.GetString("zone")), 1);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("detector_type"), 2);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("analog_values"), 3);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("drift"), 4);
+            // Checkbox order on screen is not bit order. Each checkbox carries its own bit in Tag,
+            // so bit 11 can sit here between drift and group.
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("month_of_manufacture"), 11);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("group"), 5);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("level"), 6);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("fire_scenario"), 7);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("control"), 8);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("options"), 9);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("docu"), 10);
+            this.FillParameters();
+        }
+
+        protected override void LanguageChanged(object sender)
+        {
+            this.Title = Singleton<PcConfig>.Instance.GetString("parameter_docu");
+            this.btnPrint.Content = (object) Singleton<PcConfig>.Instance.GetString("print");
+            this.lblFilter.Content = (object) Singleton<PcConfig>.Instance.GetString("filter");
+            this.lblParameterDocu.Content = (object) Singleton<PcConfig>.Instance.GetString("parameter_docu");
+        }
+
+        /// <summary>
+        /// index is the bit in mFilter that this checkbox controls. It is stored in Tag for
+        /// CheckBox_CheckedChanged.
+        /// </summary>
+        private void AddFilterValue(string name, int index)
+        {
+            CheckBox checkBox = new CheckBox();
+            checkBox.Content = (object) name;
+            checkBox.Tag = (object) index;
+            checkBox.Width = 150.0;
+            checkBox.Margin = new Thickness(0.0, 0.0, 0.0, 10.0);
+            checkBox.IsChecked = new bool?(true);
+            checkBox.Checked += new RoutedEventHandler(this.CheckBox_CheckedChanged);
+            checkBox.Unchecked += new RoutedEventHandler(this.CheckBox_CheckedChanged);
+            this.pnlFilter.Children.Add((UIElement) checkBox);
+        }
+
+        private void FillParameters()
+        {
+            this.pnlContent.Children.Clear();
+            // The on-screen list is rebuilt from scratch with pnlContent as container; printing
+            // builds its own set with null.
+            foreach (FrameworkElement frameworkElement in this.mPrint.GetParameterGuiPrint(this.mParameter, this.pnlContent, this.mFilter))
+                this.pnlContent.Children.Add((UIElement) frameworkElement);
+        }
+
+        private void CheckBox_CheckedChanged(object sender, RoutedEventArgs e)
+        {
+            // Tag gives the bit set in AddFilterValue. An indeterminate state counts as unchecked.
+            // The whole list is redrawn after each toggle.
+            this.mFilter = Utils.SetBit(this.mFilter, (int) (sender as CheckBox).Tag, (sender as CheckBox).IsChecked.GetValueOrDefault());
+            this.FillParameters();
+        }
+
+        private void btnPrint_Click(object sender, RoutedEventArgs e)
+        {
+            List<FrameworkElement> docu = new List<FrameworkElement>();
+            // A fresh set is built instead of reusing pnlContent's children, because those already
+            // have a visual parent and could not be added to the page panels.
+            List<FrameworkElement> parameterGuiPrint = this.mPrint.GetParameterGuiPrint(this.mParameter, null, this.mFilter);
+            bool flag = false;
+            int index = 0;
+            double num = 0.0;
+            while (!flag)
+            {
+                StackPanel stackPanel = new StackPanel();
+                // An element goes on the page only while the running total of Height plus top and
+                // bottom margin stays below 550. For example, elements of 100 with margins 5 and 5
+                // take 110 each, so four fit (440), since a fifth would reach 550.
+                while (index < parameterGuiPrint.Count && num + parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom < 550.0)
+                {
+                    num += parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom;
+                    stackPanel.Children.Add((UIElement) parameterGuiPrint[index++]);
+                }
+                // The height total restarts for each page.
+                num = 0.0;
+                // With no elements, one empty page is still added before the loop ends.
+                if (index == parameterGuiPrint.Count)
+                    flag = true;
+                docu.Add((FrameworkElement) stackPanel);
+            }
+            Singleton<PcConfig>.Instance.PrintDocumentLandscape(Singleton<PcConfig>.Instance.GetString("parameter_docu"), docu);
+        }
+    }
+}

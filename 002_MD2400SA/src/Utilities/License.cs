@@ -1,0 +1,111 @@
+using MisaVia;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace MD2400SA.Utilities
+{
+    public class LicenseData
+    {
+        public enum LicenseStatus
+        {
+            NONE,
+            OK,
+            EXPIRED,
+            INVALID_CODE,
+        }
+        public bool Admin { get; private set; }
+        public bool Developer { get; private set; }
+        public bool Production { get; private set; }
+        public string UserName { get; private set; }
+        public string Company { get; private set; }
+        public string Code { get; private set; }
+        public string DriverCode { get; private set; }
+        public DateTime UserDateTime { get; private set; }
+        public LicenseStatus Status { get; private set; }
+        public LicenseData(string name, string company, DateTime dateTime, string code, bool found, bool error_date, bool developer, bool admin, bool production)
+        {
+            UserName = name;
+            Company = company;
+            UserDateTime = dateTime;
+            DriverCode = Utilities.Crypt.GetDriverCode();
+            Developer = developer;
+            Admin = admin;
+            Production = production;
+            if (error_date)
+            {
+                Status = LicenseStatus.NONE;
+                return;
+            }
+            if (found)
+            {
+                if (string.Equals(DriverCode, code))
+                {
+                    Status = (dateTime - DateTime.Now).Days > 0 ? LicenseStatus.OK : LicenseStatus.EXPIRED;
+                }
+                else
+                {
+                    Status = LicenseStatus.INVALID_CODE;
+                }
+            }
+            else
+            {
+                Status = LicenseStatus.NONE;
+            }
+        }
+    }
+    public class License
+    {
+        public static LicenseData ReadLicense()
+        {
+            bool found = false;
+            bool error_date = false;
+            bool developer = false;
+            bool admin = false;
+            bool production = false;
+            string name = Singleton<PcConfig>.Instance.GetString("unknown");
+            string company = Singleton<PcConfig>.Instance.GetString("unknown");
+            string code = string.Empty;
+            DateTime dateTime = DateTime.Now;
+            string path = "C:\\license_md2400sa.lic";
+            if (File.Exists(path))
+            {
+                try
+                {
+                    using (StreamReader reader = new StreamReader(path))
+                    {
+                        string[] data = Crypt.Decrypt(reader.ReadToEnd(), "").Split('~');
+                        List<string> d = new List<string>(data);
+                        d.RemoveRange(0, 6);
+                        if (data[0].Equals("MD2400SA"))
+                        {
+                            found = true;
+                            name = data[1];
+                            company = data[2];
+                            dateTime = DateTime.Parse(data[4]).AddMonths(int.Parse(data[3]));
+                            code = data[5];
+                            developer = d.Contains("DEVELOPER");
+                            admin = d.Contains("ADMIN");
+                            production = d.Contains("PRODUCTION");
+                        }
+                    }
+                }
+                catch (Exception) { }
+            }
+            if (Singleton<PcConfig>.Instance.LastUsed > DateTime.Now)
+            {
+                error_date = true;
+            }
+            Singleton<PcConfig>.Instance.LastUsed = DateTime.Now;
+            return new LicenseData(name,
+                                   company,
+                                   dateTime,
+                                   code,
+                                   found,
+                                   error_date,
+                                   developer,
+                                   admin,
+                                   production);
+        }
+    }
+}
