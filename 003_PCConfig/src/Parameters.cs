@@ -71,7 +71,9 @@ namespace PC_Config
       FLASH,
       IO,
       UNKNOWN,
-      SIRENGROUP
+      SIRENGROUP,
+      SIREN,
+      SOUNDER_VISUAL
     }
 
     public enum DeviceAddressRange : int
@@ -115,6 +117,14 @@ namespace PC_Config
       DetectorUitTest = 0x2C,
 
       NietOndersteund = 0x7F,
+
+      // The names DetectionProfile gives the same states.
+      disabled = DetectorUitDienst,
+      normal = Rust,
+      Warning = VoorAlarm,
+      Fire = AlarmNiveau1,
+      FireTest = AlarmNiveau2,
+      FireTest2 = AlarmNiveau3,
     }
 
     /// <summary>
@@ -1110,6 +1120,13 @@ namespace PC_Config
       Alarm = 0x02,
       AlarmSilence = 0x03,
       Fault = 0x04,
+      Security = 0x05,
+      OutOfService = 0x06,
+
+      // The names Device.InitEventData gives the first two fire stages and the fault event.
+      Fire1 = Alarm,
+      Fire2 = Evac,
+      Error = Fault,
     }
   }
 }
