@@ -495,7 +495,7 @@ namespace MD2400SA
             }
             catch (Exception exception)
             {
-                MessageBox.Show(string.Format("{0}:{1} <NOT FOUND>", Thread.CurrentThread.CurrentCulture, strId), "ERROR", MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowNotFound(strId);
                 if (Developer)
                 {
                     Trace.WriteLine(exception.Message);
@@ -503,6 +503,12 @@ namespace MD2400SA
                 }
             }
             return returnValue;
+        }
+
+        // Kept apart so GetString itself names no WPF type and runs where WPF does not load.
+        private void ShowNotFound(string strId)
+        {
+            MessageBox.Show(string.Format("{0}:{1} <NOT FOUND>", Thread.CurrentThread.CurrentCulture, strId), "ERROR", MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         public string GetStringLog(string strId)

@@ -54,7 +54,7 @@ namespace MD2400SA.Data
         /// Resets the relay setup to the defaults of the new module. The current values are kept
         /// when switching between the two relay module types, unless force is set.
         /// </summary>
-        public void UpdateValues(ControlModule previous, bool force)
+        public void UpdateValues(ControlModule previous, bool force = false)
         {
             bool firstTime = true;
 

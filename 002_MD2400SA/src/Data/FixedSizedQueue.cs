@@ -35,7 +35,7 @@ namespace MD2400SA.Data
 
         public void Clear()
         {
-            mQueue.Clear();
+            while (mQueue.TryDequeue(out _)) { } // ConcurrentQueue has no Clear() on net48.
         }
 
         public void Enqueue(T obj)

@@ -5,7 +5,9 @@ namespace MD2400SA.Data
         NOT,
         OK,
         MULTI,
-        ABSENT
+        ABSENT,
+        NORMAL = OK,
+        UNIQUE = OK
     }
     public enum PrintFlag
     {
@@ -70,7 +72,13 @@ namespace MD2400SA.Data
     public enum ControlFlagGroup
     {
         DETECTOR,
-        GENERAL
+        GENERAL,
+        Driver = DETECTOR,
+        DetectorsFlag = DETECTOR,
+        Subsystem = DETECTOR,
+        General = GENERAL,
+        GeneralFlag = GENERAL,
+        Master = GENERAL
     }
 
     public enum AnalogPurpose
@@ -86,7 +94,10 @@ namespace MD2400SA.Data
         /// </summary>
         NONE,
         NO,
-        YES
+        YES,
+        UNKNOWN = NONE,
+        // Separator rows, which are never asked; distinct from NONE.
+        NOT_AVAILABLE
     }
     public enum AnalogMarker
     {
@@ -96,6 +107,10 @@ namespace MD2400SA.Data
         OBSERVATION_DETECTED,
         STILL_ALARM,
         NOT_SUPPORTED,
+        ADD = NONE,
+        Original = NONE,
+        UNKNOWN = NOT_SUPPORTED,
+        NotAvailable = NOT_SUPPORTED,
     }
 
     public enum SortDetectorTest

@@ -132,7 +132,7 @@ namespace MD2400SA.Gui
                     tbDetectors.PreviewMouseDown += new MouseButtonEventHandler(TbDetector_MouseDown);
                     // All zones share one column selection list. The callback refills every zone's
                     // detector panel, so choosing columns in one zone changes all of them.
-                    tbDetectors.ContextMenu = new ContextMenuDetectorSelection<DetectorGuiParameters>(mDetectorSelections, FillDetectorPanels);
+                    tbDetectors.ContextMenu = new ContextMenuDetectorSelection<DetectorGuiParameters>(mDetectorSelections, FillDetectorPanels, null);
                     detectorNode.Children.Add(imageDetector);
                     detectorNode.Children.Add(tbDetectors);
                     detectorNode.Children.Add(imageFilter);
@@ -1426,10 +1426,10 @@ namespace MD2400SA.Gui
         {
             // Row height allows 20 px per text line, taken from the taller of the two values. For
             // example, a two-line address beside a one-line one gives 40 px.
-            int size1 = value1.Split(Environment.NewLine).Length;
-            int size2 = value2.Split(Environment.NewLine).Length;
+            int size1 = value1.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length;
+            int size2 = value2.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length;
             int size = Math.Max(size1, size2);
-            // The Split(string) overload used here only counts lines broken by the current
+            // The split used here only counts lines broken by the current
             // platform's newline sequence.
             StackPanel sp = new StackPanel { Orientation = Orientation.Horizontal, Height = 20 * size, Margin = new Thickness(0, 5, 0, 0) };
             TextBlock tb1 = new TextBlock { Text = prefix1, Width = 200, Margin = new Thickness(5, 0, 0, 0) };

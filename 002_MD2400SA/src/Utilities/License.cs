@@ -13,28 +13,35 @@ namespace MD2400SA.Utilities
             OK,
             EXPIRED,
             INVALID_CODE,
+            // The clock was set back since the last start (LastUsed lies in the future).
+            CHEATING,
         }
         public bool Admin { get; private set; }
         public bool Developer { get; private set; }
         public bool Production { get; private set; }
+        /// <summary>
+        /// The rights listed after the six fixed fields of the licence file (ADMIN, DEVELOPER, ...).
+        /// </summary>
+        public List<string> Rights { get; private set; }
         public string UserName { get; private set; }
         public string Company { get; private set; }
         public string Code { get; private set; }
         public string DriverCode { get; private set; }
         public DateTime UserDateTime { get; private set; }
         public LicenseStatus Status { get; private set; }
-        public LicenseData(string name, string company, DateTime dateTime, string code, bool found, bool error_date, bool developer, bool admin, bool production)
+        public LicenseData(string name, string company, DateTime dateTime, string code, bool found, bool error_date, bool developer, bool admin, bool production, List<string> rights, string driverCode)
         {
+            Rights = rights;
             UserName = name;
             Company = company;
             UserDateTime = dateTime;
-            DriverCode = Utilities.Crypt.GetDriverCode();
+            DriverCode = driverCode;
             Developer = developer;
             Admin = admin;
             Production = production;
             if (error_date)
             {
-                Status = LicenseStatus.NONE;
+                Status = LicenseStatus.CHEATING;
                 return;
             }
             if (found)
@@ -56,7 +63,7 @@ namespace MD2400SA.Utilities
     }
     public class License
     {
-        public static LicenseData ReadLicense()
+        public static LicenseData ReadLicense(string path, string product)
         {
             bool found = false;
             bool error_date = false;
@@ -66,8 +73,8 @@ namespace MD2400SA.Utilities
             string name = Singleton<PcConfig>.Instance.GetString("unknown");
             string company = Singleton<PcConfig>.Instance.GetString("unknown");
             string code = string.Empty;
+            List<string> rights = new List<string>();
             DateTime dateTime = DateTime.Now;
-            string path = "C:\\license_md2400sa.lic";
             if (File.Exists(path))
             {
                 try
@@ -77,7 +84,7 @@ namespace MD2400SA.Utilities
                         string[] data = Crypt.Decrypt(reader.ReadToEnd(), "").Split('~');
                         List<string> d = new List<string>(data);
                         d.RemoveRange(0, 6);
-                        if (data[0].Equals("MD2400SA"))
+                        if (data[0].Equals(product))
                         {
                             found = true;
                             name = data[1];
@@ -87,6 +94,7 @@ namespace MD2400SA.Utilities
                             developer = d.Contains("DEVELOPER");
                             admin = d.Contains("ADMIN");
                             production = d.Contains("PRODUCTION");
+                            rights = d;
                         }
                     }
                 }
@@ -105,7 +113,9 @@ namespace MD2400SA.Utilities
                                    error_date,
                                    developer,
                                    admin,
-                                   production);
+                                   production,
+                                   rights,
+                                   Crypt.GetDriverCode());
         }
     }
 }

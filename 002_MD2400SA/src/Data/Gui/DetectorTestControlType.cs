@@ -6,6 +6,10 @@ using System.Windows.Threading;
 
 namespace MD2400SA.Data.Gui
 {
+    // Inside the namespace, so Detector means MisaVia.Detector here and not MD2400SA.Data.Detector.
+    using Detector = MisaVia.Detector;
+    using Protocol = MisaVia.Protocol;
+
     /// <summary>
     /// Group of detector controls with common off delay.
     /// </summary>

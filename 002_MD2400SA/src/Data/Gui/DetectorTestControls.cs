@@ -97,7 +97,7 @@ namespace MD2400SA.Data.Gui
                 if (group.EvacDelayed)
                 {
                     // Get detectors in the group.
-                    var detectors = new List<Parameters.Detector>();
+                    var detectors = new List<Detector>();
                     // The detector list is rebuilt from all zones for each delayed group.
                     foreach (var zone in Singleton<PcConfig>.Instance.Parameters.Zones)
                         detectors.AddRange(zone.Detectors);

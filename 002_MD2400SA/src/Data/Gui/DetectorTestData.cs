@@ -1,6 +1,4 @@
 using MisaVia;
-using MD2400SA.Parameters;
-using MD2400SA.Resources.Lang;
 using MD2400SA.Utilities;
 using Microsoft.Win32;
 using System;

@@ -1,5 +1,4 @@
 using MisaVia;
-using MD2400SA.Common.Data;
 using System;
 using System.Collections.Generic;
 using System.Text;

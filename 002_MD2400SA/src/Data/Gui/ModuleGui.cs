@@ -1,6 +1,6 @@
 using MisaVia;
 using MisaVia.Protocol;
-using PcConfig = PcConfigOld.Configuration;
+using PcConfig = MD2400SA.PcConfig;
 namespace MD2400SA.Data.Gui
 {
     /// <summary>

@@ -1,5 +1,5 @@
 using MisaVia;
-using PcConfig = PcConfigOld.Configuration;
+using PcConfig = MD2400SA.PcConfig;
 namespace MD2400SA.Data.Gui
 {
     public class SortValue

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using MisaVia;
+using Delegates = MisaVia.Delegates;
 using MD2400SA.Data.Gui;
 
 namespace MD2400SA.Gui.UserControls

@@ -2,6 +2,7 @@ using MisaVia;
 using MisaVia.Protocol;
 using MD2400SA.Data;
 using MD2400SA.Gui.Windows;
+using MD2400SA.ProgramChiron.Gui.Windows;
 using MD2400SA.Utilities;
 using Microsoft.Win32;
 using System;
@@ -89,6 +90,7 @@ namespace MD2400SA.Gui.UserControls
             lblCentralManagement.Content = Singleton<PcConfig>.Instance.GetString("central_management");
             lblCentralFunctions.Content = Singleton<PcConfig>.Instance.GetString("central_functions");
             lblCentralConfiguration.Content = Singleton<PcConfig>.Instance.GetString("central_configuration");
+            lblModuleConfiguration.Content = Singleton<PcConfig>.Instance.GetString("module_configuration");
 
             ucNewProject.Text = Singleton<PcConfig>.Instance.GetString("new_project");
             ucOpenFile.Text = Singleton<PcConfig>.Instance.GetString("open_file");
@@ -122,6 +124,7 @@ namespace MD2400SA.Gui.UserControls
             ucDossier.Text = Singleton<PcConfig>.Instance.GetString("docu");
             ucTestcontrol.Text = Singleton<PcConfig>.Instance.GetString("test_control");
             ucFireScenario.Text = Singleton<PcConfig>.Instance.GetString("fire_scenario");
+            ucChiron.Text = Singleton<PcConfig>.Instance.GetString("chiron");
         }
 
         /// <summary>
@@ -1007,6 +1010,14 @@ namespace MD2400SA.Gui.UserControls
             w.ShowDialog();
         }
 
+        private void Chiron_Clicked(object sender, EventArgs e)
+        {
+            WindowChironMain w = new WindowChironMain
+            {
+                WindowStartupLocation = WindowStartupLocation.CenterScreen
+            };
+            w.ShowDialog();
+        }
 
         #endregion
     }

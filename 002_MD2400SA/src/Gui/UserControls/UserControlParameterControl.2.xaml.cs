@@ -106,7 +106,7 @@ namespace MD2400SA.Gui.UserControls
             // Marks as special the first driver on the general control that matches this HawkBus
             // flag, relay and position pattern. Only one driver is marked, and the flag is cleared
             // in the constructor before this runs.
-            DriverLine driverSpecial = mParameter.Drivers.FirstOrDefault(d => d.Module == Protocol.ControlModule.HawkBus &&
+            DriverLine driverSpecial = mParameter.Drivers.FirstOrDefault(d => d.Module == MisaVia.Protocol.ControlModule.HawkBus &&
                 Utils.CheckBit(d.Flags, 8) && d.RelayValues[3] == 2 && Utils.CheckBit(d.PositionRelay, 3) && d.Control == mParameter.GeneralControl);
             if (driverSpecial != null)
             {

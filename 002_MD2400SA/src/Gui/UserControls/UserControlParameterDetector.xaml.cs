@@ -16,7 +16,6 @@ using MisaVia;
 using MisaVia.Detector;
 using MisaVia.Detector.NVM;
 using MisaVia.Protocol;
-using MisaVia.Translators;
 
 namespace MD2400SA.Gui.UserControls
 {

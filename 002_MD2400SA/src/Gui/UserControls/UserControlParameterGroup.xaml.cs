@@ -1,6 +1,5 @@
 using MisaVia;
 using MisaVia.Detector;
-using MD2400SA.Controls;
 using MD2400SA.Data;
 using MD2400SA.Data.Gui;
 using MD2400SA.Gui.Windows;

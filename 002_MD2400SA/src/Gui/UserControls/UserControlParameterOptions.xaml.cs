@@ -32,7 +32,7 @@ namespace MD2400SA.Gui.UserControls
             mParameter = parameter;
 
             //subscribe to events
-            Singleton<PcConfig>.Instance.LanguageChanged += new Delegates.VoidGeneric(LanguageChanged);
+            Singleton<PcConfig>.Instance.LanguageChanged += new MisaVia.Delegates.VoidGeneric(LanguageChanged);
 
             //Create Elements
             for (int i = 0; i < 24; i++)

@@ -69,7 +69,7 @@ namespace MD2400SA.Gui.UserControls
             this.mScanningDetectors = new List<ScanningDetector>();
 
             // Register Event Methods.
-            this.CheckValid += new Delegates.VoidGeneric<bool>(this.UserControlParameterZone_CheckValid);
+            this.CheckValid += new MisaVia.Delegates.VoidGeneric<bool>(this.UserControlParameterZone_CheckValid);
 
             // Fill the Zones.
             this.LoadZones();

@@ -55,8 +55,8 @@ namespace MD2400SA.Gui.UserControls
             tbLocation.Text = mPersonalia.Location;
             // The address is stored as one string with two lines; both splits expect at least one
             // newline, or index 1 in the next line throws.
-            tbAddress1.Text = mPersonalia.Address.Split(Environment.NewLine, StringSplitOptions.None)[0];
-            tbAddress2.Text = mPersonalia.Address.Split(Environment.NewLine, StringSplitOptions.None)[1];
+            tbAddress1.Text = mPersonalia.Address.Split(new[] { Environment.NewLine }, StringSplitOptions.None)[0];
+            tbAddress2.Text = mPersonalia.Address.Split(new[] { Environment.NewLine }, StringSplitOptions.None)[1];
             tbMail.Text = mPersonalia.Email;
             tbPhone.Text = mPersonalia.Phone;
 

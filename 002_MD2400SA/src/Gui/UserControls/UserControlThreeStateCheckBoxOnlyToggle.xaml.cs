@@ -18,7 +18,8 @@ namespace MD2400SA.Gui.UserControls
         {
             ON,
             OFF,
-            THREE
+            THREE,
+            NONE = THREE
         }
         /// <summary>
         /// Kept separately from the base IsEnabled, which this property hides; the control stays

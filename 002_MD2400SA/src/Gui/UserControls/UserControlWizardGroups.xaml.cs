@@ -1,6 +1,5 @@
 using MisaVia;
 using MD2400SA.Gui.Windows;
-using MD2400SA.Logic;
 using System.Windows;
 
 namespace MD2400SA.Gui.UserControls

@@ -7,6 +7,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 using MisaVia;
+using Detector = MisaVia.Detector;
+using Protocol = MisaVia.Protocol;
 
 namespace MD2400SA.Gui.UserControls
 {

@@ -759,7 +759,7 @@ namespace MD2400SA.Gui.Windows
 						{
 							// A row is 30 units tall for each line of the report name, so a name
 							// of two lines takes 60.
-							double local_height = linew * mResult[i].NameReport.Split(Environment.NewLine).Length;
+							double local_height = linew * mResult[i].NameReport.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length;
 							if (height + local_height >= 880)
 							{
 								break;

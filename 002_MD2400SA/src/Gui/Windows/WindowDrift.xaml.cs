@@ -4,7 +4,6 @@ using MD2400SA.Data;
 using MD2400SA.Data.Gui;
 using MD2400SA.Gui.UserControls;
 using MD2400SA.Utilities;
-using MD2400SA.Utilities.Converters;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -17,6 +17,7 @@ namespace MD2400SA.Gui.Windows
     {
         private bool mMain;
         private bool mSilenceReset;
+        private bool mResize;
         private Button mBtnSilence;
         private Button mBtnReset;
 
@@ -53,10 +54,13 @@ namespace MD2400SA.Gui.Windows
 
 
 
-        public WindowLanguage(bool silence_reset = false, bool main = false)
+        /// <param name="resize">True for the list windows (logbook, test control): they keep a
+        /// resize grip so the list can be enlarged. False leaves the ResizeMode of the XAML.</param>
+        public WindowLanguage(bool silence_reset = false, bool main = false, bool resize = false)
         {
             mMain = main;
             mSilenceReset = silence_reset;
+            mResize = resize;
             mBtnReset = null;
             mBtnSilence = null;
 
@@ -115,6 +119,10 @@ namespace MD2400SA.Gui.Windows
             if (aiki)
             {
                 (Content as FrameworkElement).LayoutTransform = Constants.ScaleTransform;
+                if (mResize)
+                {
+                    ResizeMode = ResizeMode.CanResizeWithGrip;
+                }
             }
         }
 

@@ -4,7 +4,6 @@ using MisaVia.Protocol;
 using MD2400SA.Data.Gui;
 using MD2400SA.Gui.UserControls;
 using MD2400SA.Utilities;
-using MD2400SA.Utilities.Protocol;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

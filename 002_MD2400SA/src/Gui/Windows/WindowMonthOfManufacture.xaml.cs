@@ -1,10 +1,7 @@
 using MD2400SA.Data;
 using MD2400SA.Data.Gui;
-using MD2400SA.Definition;
 using MD2400SA.Gui.UserControls;
-using MD2400SA.Gui.Utilities;
 using MD2400SA.Utilities;
-using MD2400SA.Validation;
 using MisaVia;
 using MisaVia.Protocol;
 using System;

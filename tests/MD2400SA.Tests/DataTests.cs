@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using MD2400SA.Data;
+using MD2400SA.Data.Gui;
+using MD2400SA.Utilities;
+using MisaVia;
+using Xunit;
+
+namespace MD2400SA.Tests
+{
+    /// <summary>The data classes behind CSV import, the drift and month-of-manufacture scans and the saved file.</summary>
+    public class DataTests
+    {
+        /// <summary>
+        /// PcConfig reads its texts once Initialise ran, which opens windows; the tests give it
+        /// the program's own resources the same way.
+        /// </summary>
+        static DataTests()
+        {
+            typeof(PcConfig).GetField("mResourceManager", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(Singleton<PcConfig>.Instance, new ResourceManager("MD2400SA.Properties.Resources", typeof(PcConfig).Assembly));
+        }
+
+        /// <summary>Fills CsvData from lines the way the Home import does.</summary>
+        static CsvData Read(params string[] lines)
+        {
+            CsvData data = new CsvData();
+            foreach (string[] c in lines.Select(l => l.Split(';')))
+            {
+                switch (c[0])
+                {
+                    case "C": data.CentralName = c[1]; break;
+                    case "G": data.Groups.Add(new CsvNumberName(int.Parse(c[1]), c[2])); break;
+                    case "D": data.Detectors.Add(new CsvDetector(int.Parse(c[1]), int.Parse(c[2]), c[3], int.Parse(c[4]))); break;
+                }
+            }
+            return data;
+        }
+
+        [Fact]
+        public void CsvWithOneBadGroupNumberGivesOneErrorNamingIt()
+        {
+            Assert.Empty(Read("C;Central", "G;5;Hall", "D;1;12;Door;5").CheckValid());
+
+            List<CsvErrorWarning> messages = Read("C;Central", "G;5;Hall", "G;70;Attic").CheckValid();
+            CsvErrorWarning error = Assert.Single(messages);
+            Assert.True(error.Error);
+            Assert.Contains("70", error.Value);
+        }
+
+        [Fact]
+        public void CsvNameTooLongOnlyWarnsBecauseTheImportCutsIt()
+        {
+            CsvErrorWarning warning = Assert.Single(Read("G;5;" + new string('a', 21)).CheckValid());
+            Assert.False(warning.Error);
+        }
+
+        [Fact]
+        public void CsvUnnamedDetectorReadsBackButOneWithoutGroupIsRefused()
+        {
+            // Export writes detectors as they are: unnamed ones with an empty name field.
+            Assert.Empty(Read("D;2;7;;3").CheckValid());
+            Assert.True(Assert.Single(Read("D;2;7;Door;0").CheckValid()).Error);
+        }
+
+        [Fact]
+        public void MonthOfManufactureWaitsForBothWordsAndTakesBit8FromWord7()
+        {
+            DetectorAnalog da = new DetectorAnalog(1, 12, "Door", false);
+            da.MonthOfManufactureData1 = 0x05;
+            Assert.Equal(string.Empty, da.MonthOfManufacture);
+
+            da.MonthOfManufactureData2 = 0x80;
+            // 0x105 = 261 months after January 1998.
+            Assert.Equal(new DateTime(2019, 10, 1).ToString("MM/yyyy"), da.MonthOfManufacture);
+        }
+
+        [Fact]
+        public void DriftLevelCountsFivePercentAStepUpTo100()
+        {
+            DetectorAnalog da = new DetectorAnalog(1, 3, "Hall", false);
+            Assert.Equal(-1, da.DriftPercentage);
+
+            da.SetAnalogValueLevel(14, 0);
+            Assert.Equal(70, da.DriftPercentage);
+            da.SetAnalogValueLevel(31, 0);
+            Assert.Equal(100, da.DriftPercentage);
+        }
+
+        [Fact]
+        public void SeparatorRowIsNotAskedAndPassesEveryFilter()
+        {
+            // The detector test skips rows whose Present is NOT_AVAILABLE; an unanswered row must not be one.
+            DetectorAnalog separator = new DetectorAnalog(0, 0, string.Empty, true);
+            Assert.Equal(PresentValue.NOT_AVAILABLE, separator.Present);
+            Assert.True(separator.IgnoreFilter);
+            Assert.NotEqual(PresentValue.NOT_AVAILABLE, new DetectorAnalog(1, 1, "x", false).Present);
+        }
+
+        [Fact]
+        public void ZoneWithDetectorAndScanResultsSurvivesTheSavedFile()
+        {
+            Zone zone = new Zone(2) { Name = "East" };
+            zone.Detectors.Add(new Detector(7, 2) { Name = "Door", Group = 3, SireneGroupNumber = 120 });
+            zone.Detectors.Add(new Detector(8, 2) { SireneGroupNumber = 120 });
+            var saved = Tuple.Create(zone, new List<DetectorDriftFile> { new DetectorDriftFile(2, 7, 35, false, true) },
+                new List<DetectorMonthOfManufactureFile> { new DetectorMonthOfManufactureFile(2, 7, "10/2019") });
+            string path = Path.GetTempFileName();
+            try
+            {
+                Assert.True(FileUtilities.SaveObjectToFile(path, saved));
+                Assert.True(FileUtilities.GetObjectFromFile(path, out Tuple<Zone, List<DetectorDriftFile>, List<DetectorMonthOfManufactureFile>> read));
+
+                Assert.Equal("2 East", read.Item1.FullName);
+                Assert.Equal("2.7 Door", read.Item1.Detectors[0].FullName);
+                Assert.Equal(saved.Item1.Detectors[0].Type.TypeCode, read.Item1.Detectors[0].Type.TypeCode);
+                Assert.Equal(new List<int> { 120 }, read.Item1.GetSireneGroups());
+                Assert.Equal(35, read.Item2[0].DriftValue);
+                Assert.Equal("10/2019", read.Item3[0].Value);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void AddressAlwaysHasTwoLinesAndSplitsAtTheFirstBreak()
+        {
+            // The personalia screen reads the second line as Address.Split(NewLine)[1].
+            Personalia p = new Personalia { Address = "Main street 1" };
+            Assert.Equal(string.Empty, p.Address.Split(new[] { Environment.NewLine }, StringSplitOptions.None)[1]);
+
+            p.Address = "Main street 1" + Environment.NewLine + "1000 City" + Environment.NewLine + "Belgium";
+            Assert.Equal("Main street 1", p.AddressLine1);
+            Assert.Equal("1000 City" + Environment.NewLine + "Belgium", p.AddressLine2);
+        }
+
+        [Fact]
+        public void ControlValueProbeFindsTheListedNumber()
+        {
+            // Combos look their selection up with a probe carrying only the number.
+            List<ControlValue> items = new List<ControlValue> { new ControlValue(0, "none", true), new ControlValue(112, "112", false) };
+            Assert.Equal(1, items.IndexOf(new ControlValue(112, string.Empty, true)));
+        }
+    }
+}
