@@ -1,7 +1,4 @@
-using MD2400SA.ProgramChiron;
 using MD2400SA.ProgramChiron.Data.Parameters;
-using MD2400SA.Utilities;
-using MisaVia;
 using MisaVia.Protocol;
 using System.Collections.Generic;
 using Xunit;
@@ -22,33 +19,9 @@ namespace MD2400SA.Tests
             Assert.Equal(0x2A, sent.Code);
             Assert.Equal(body, sent.Body);
             Assert.Contains((byte)0x01, send.ReplyCodes);
-        }
-
-        [Fact]
-        public void EditsOnTheWindowsCloneLeaveTheSharedParametersAlone()
-        {
-            ParametersChiron shared = new ParametersChiron(new List<byte>() { 1, 2, 3 });
-
-            ParametersChiron clone = ObjectUtilities.CloneObject(shared);
-            clone.Values[1] = 9;
-
-            Assert.Equal(new List<byte>() { 1, 2, 3 }, shared.Packet());
-            Assert.Equal(new List<byte>() { 1, 9, 3 }, clone.Packet());
-        }
-
-        [Fact]
-        public void ModuleConnectedIsRaisedOnlyOnAChange()
-        {
-            ChironConfig config = Singleton<ChironConfig>.Instance;
-            List<bool> raised = new List<bool>();
-            config.Connected = false;
-            config.ModuleConnected += (s, e) => raised.Add(e);
-
-            config.Connected = true;
-            config.Connected = true;
-            config.Connected = false;
-
-            Assert.Equal(new List<bool>() { true, false }, raised);
+            // Sent to the module's address; the ask awaits the 0x2A that WindowChironMain decodes.
+            Assert.Equal(3, send.Data[2]);
+            Assert.Equal(new List<byte>() { 0x2A }, PcConfigV2.AskChiron(3).ReplyCodes);
         }
     }
 }

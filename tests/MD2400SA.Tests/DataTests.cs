@@ -15,14 +15,9 @@ namespace MD2400SA.Tests
     /// <summary>The data classes behind CSV import, the drift and month-of-manufacture scans and the saved file.</summary>
     public class DataTests
     {
-        /// <summary>
-        /// PcConfig reads its texts once Initialise ran, which opens windows; the tests give it
-        /// the program's own resources the same way.
-        /// </summary>
         static DataTests()
         {
-            typeof(PcConfig).GetField("mResourceManager", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(Singleton<PcConfig>.Instance, new ResourceManager("MD2400SA.Properties.Resources", typeof(PcConfig).Assembly));
+            ProgramTexts.Load();
         }
 
         /// <summary>Fills CsvData from lines the way the Home import does.</summary>

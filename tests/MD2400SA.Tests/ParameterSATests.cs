@@ -21,9 +21,8 @@ namespace MD2400SA.Tests
         /// <summary>PcConfig as Initialise leaves it for these paths: its texts and a type list.</summary>
         static ParameterSATests()
         {
+            ProgramTexts.Load();
             PcConfig config = Singleton<PcConfig>.Instance;
-            typeof(PcConfig).GetField("mResourceManager", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(config, new ResourceManager("MD2400SA.Properties.Resources", typeof(PcConfig).Assembly));
             if (config.Detectors == null)
             {
                 typeof(PcConfig).GetProperty("Detectors").SetValue(config, new List<DetectorType>());
@@ -163,7 +162,7 @@ namespace MD2400SA.Tests
 
             Assert.True(p.ChangeGroup(new List<Tuple<Detector, int>> { Tuple.Create(door, 1), Tuple.Create(other, 3) }, false));
             Assert.Equal(3, door.Group);
-            Assert.Equal(3, other.Group);
+            Assert.Equal(1, other.Group);
             Assert.True(p.ChangeGroup(new List<Tuple<Detector, int>> { Tuple.Create(other, 9) }, false));
             Assert.False(p.ChangeGroup(new List<Tuple<Detector, int>> { Tuple.Create(other, 0), Tuple.Create(door, 3) }, false));
             Assert.Equal(0, other.Group);

@@ -181,11 +181,12 @@ namespace MisaVia
 
         /// <summary>
         /// A bare frame names no reply: the answer to an ask code is the code after it (003
-        /// CODE_PC_CONFIG).
+        /// CODE_PC_CONFIG), or the stop code that ends a stream with nothing to send (WindowLogbook
+        /// ends a scan on IoCode.Clear).
         /// </summary>
         public void Send(List<byte> data, int timeout, int retries, Action<List<byte>> timeoutCallBack, Action<List<byte>> retryCallBack)
         {
-            Send(new SendValue(data, new List<byte>() { (byte)(new IoPacket(data).Code + 1) }), timeout, retries, timeoutCallBack, retryCallBack);
+            Send(new SendValue(data, new List<byte>() { (byte)(new IoPacket(data).Code + 1), (byte)IoCode.Clear }), timeout, retries, timeoutCallBack, retryCallBack);
         }
 
         /// <summary>

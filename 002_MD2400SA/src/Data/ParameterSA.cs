@@ -474,23 +474,15 @@ namespace MD2400SA.Data
         /// <summary>
         /// Moves detectors to groups (0 = none). A group that does not exist, or one equal to the
         /// detector's dependant group, is refused for that detector. Returns true when a change
-        /// was refused, so the caller keeps its lists as they were.
+        /// was refused; then no detector changes, as the group page keeps its lists as they were.
         /// </summary>
         public bool ChangeGroup(List<Tuple<Detector, int>> changes, bool showErrors)
         {
-            List<Detector> refused = new List<Detector>();
-            foreach (Tuple<Detector, int> change in changes)
+            List<Detector> refused = changes.FindAll(c => (c.Item2 != 0 && !Groups.Exists(g => g.Number == c.Item2)) ||
+                (IsDependant(c.Item1) && c.Item1.GroupDependant == c.Item2)).Select(c => c.Item1).ToList();
+            if (refused.Count == 0)
             {
-                Detector detector = change.Item1;
-                if ((change.Item2 != 0 && !Groups.Exists(g => g.Number == change.Item2)) ||
-                    (IsDependant(detector) && detector.GroupDependant == change.Item2))
-                {
-                    refused.Add(detector);
-                }
-                else
-                {
-                    detector.Group = change.Item2;
-                }
+                changes.ForEach(c => c.Item1.Group = c.Item2);
             }
             if (showErrors && refused.Count > 0)
             {
@@ -541,7 +533,8 @@ namespace MD2400SA.Data
             {
                 foreach (Detector detector in zone.Detectors.FindAll(d => d.Type.Module))
                 {
-                    detector.Type.ControlModules.ForEach(m => result.Add(new ModuleGui(m, zone.Number, detector.Address)));
+                    // A sounder's siren group module is its group, listed below by group number.
+                    detector.Type.ControlModules.FindAll(m => m != ControlModule.SireneGroup).ForEach(m => result.Add(new ModuleGui(m, zone.Number, detector.Address)));
                 }
                 zone.GetSireneGroups().ForEach(g => result.Add(new ModuleGui(ControlModule.SireneGroup, zone.Number, g)));
             }

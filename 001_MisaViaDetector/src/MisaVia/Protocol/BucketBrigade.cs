@@ -46,7 +46,11 @@ namespace MisaVia.Protocol
         OFFSET_IN_TEST = 10
     }
 
-    /// <summary>Test alarm on 0x71: address, zone, three ASCII digits of the sequence, hour, minute.</summary>
+    /// <summary>
+    /// Test alarm on 0x71: address, zone, the analog value in three ASCII digits (as in 0x45), then
+    /// the sequence number high and low byte: WindowDetectortest passes them to DetectortestResult
+    /// as analog and number, despite the member names.
+    /// </summary>
     public enum BucketBrigadeGroup71
     {
         OFFSET_DETECTOR_LOW = 0,

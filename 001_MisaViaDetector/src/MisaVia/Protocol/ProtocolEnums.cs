@@ -91,13 +91,14 @@ namespace MisaVia.Protocol
 
     /// <summary>
     /// Activation type of a siren line, stored in RelayValues[0]; 0 is no choice yet. The two
-    /// spellings come from the two copies of UserControlDriverLineSirene.
+    /// spellings come from the two copies of UserControlDriverLineSirene. The values are the
+    /// old RelaisValue SirenPuls/SirenContinue, as DriverLine and the print read them.
     /// </summary>
     public enum ControlModuleValue : byte
     {
-        Pulso = 1,
+        Pulso = 5,
         Acionado = Pulso,
-        Continuo = 2,
+        Continuo = 6,
         SirenContinuousOperation = Continuo
     }
 }

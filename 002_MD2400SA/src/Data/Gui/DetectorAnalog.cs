@@ -106,11 +106,13 @@ namespace MD2400SA.Data.Gui
         }
 
         /// <summary>
-        /// Stores a reading and its level. The drift scan passes the 5-bit drift value as the
+        /// Stores a reading and its level; a reading means the detector answered (WindowDrift keeps
+        /// only rows no longer UNKNOWN). The drift scan passes the 5-bit drift value as the
         /// reading; each step counts 5 %, the step of the drift filters, up to 100 %.
         /// </summary>
         public void SetAnalogValueLevel(int analog, int level, bool history = true)
         {
+            Present = PresentValue.YES;
             AnalogValue = analog.ToString();
             Level = level;
             DriftPercentage = Math.Min(analog * 5, 100);

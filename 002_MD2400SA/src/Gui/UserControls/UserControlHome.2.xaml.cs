@@ -561,7 +561,7 @@ namespace MD2400SA.Gui.UserControls
                                 }
                                 else
                                 {
-                                    Singleton<PcConfig>.Instance.Parameters.Groups.Add(new Group(group.Number) { Name = group.Name });
+                                    Singleton<PcConfig>.Instance.Parameters.Groups.Add(new Group(group.Number) { Name = GeneralUtilities.Truncate(group.Name, 20) });
                                     Singleton<PcConfig>.Instance.Parameters.Groups.Sort((x, y) => x.Number.CompareTo(y.Number));
                                 }
                             }

@@ -251,6 +251,7 @@ namespace MD2400SA.Gui.UserControls
                 lbDetectorsLevel.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("Address", System.ComponentModel.ListSortDirection.Ascending));
                 (o as Detector).Level = mLevel.Number;
             }
+            mParameter.Dirty = true;
             UpdateDetectorCount();
         }
 
@@ -465,6 +466,7 @@ namespace MD2400SA.Gui.UserControls
                     }
                 }
                 mParameter.Levels.Add(new Level(defaultValue));
+                mParameter.Dirty = true;
                 // Levels are kept sorted by Number, so the combo box, which is rebuilt from this
                 // list, shows them in numeric order.
                 mParameter.Levels.Sort((x, y) => x.Number.CompareTo(y.Number));

@@ -123,7 +123,8 @@ namespace MD2400SA.Gui.Windows
             {
                 da.ScannedFault = false;
                 string analog = Encoding.ASCII.GetString(packet.Body.GetRange((int)BucketBrigadeGroup69.OFFSET_READ_ANALOG_PURPOSE1_1, 3).ToArray()).Trim(ProtocolConstants.TRIMCHARS);
-                da.SetAnalogValueLevel(int.Parse(analog), (int)packet.Body[(int)BucketBrigadeGroup69.OFFSET_SENSITIVITY], false);
+                // Kept in the history: the state buttons and the detail window read it.
+                da.SetAnalogValueLevel(int.Parse(analog), (int)packet.Body[(int)BucketBrigadeGroup69.OFFSET_SENSITIVITY]);
                 da.AbsentProgram = Utils.CheckBit(leds, (int)DetectorLeds.ABSENT_PROGRAM);
                 da.Present = Utils.CheckBit(leds, 0) ? PresentValue.YES : PresentValue.NO;
                 if (da.Present == PresentValue.YES)

@@ -346,7 +346,8 @@ namespace MD2400SA.Gui.Windows
             }
             // Polling happens only while HeartBeat is set. A timeout marks the panel as
             // disconnected through TimeoutHeartbeat.
-            if (PcConfig.Instance.Serial.IsOpen && PcConfig.Instance.HeartBeat)
+            // One ask (1 s x 4 tries) outlasts the 3.5 s tick: asks only when nothing waits, as Chiron does.
+            if (PcConfig.Instance.Serial.IsOpen && PcConfig.Instance.HeartBeat && PcConfig.Instance.Serial.PacketCount == 0)
                 PcConfig.Instance.Serial.Send(PcConfigSA.AskCentralId(1, 5, 0), 1, 3, TimeoutHeartbeat, RetryHeartbeat);
             if (lost)
                 mContext.Send((o) => { PcConfig.Instance.Connected = false; }, null);

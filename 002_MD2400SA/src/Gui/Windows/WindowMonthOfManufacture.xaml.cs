@@ -165,6 +165,11 @@ namespace MD2400SA.Gui.Windows
                             AskNext();
                             break;
                         }
+                    case 71:
+                        // A device that is not there answers the NVM ask with its type (as in
+                        // WindowDrift); that reply ends the wait, so the scan goes on here.
+                        AskNext();
+                        break;
                     case 84:
                         {
                             IsEnabled = true;

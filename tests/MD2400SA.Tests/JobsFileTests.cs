@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Resources;
+using MD2400SA.Data;
+using MD2400SA.Utilities;
+using MisaVia;
+using Xunit;
+
+namespace MD2400SA.Tests
+{
+    /// <summary>The file jobs of the Home tiles: opening a saved set and the dossier's documentation.</summary>
+    public class JobsFileTests
+    {
+        /// <summary>A new set names its zones; PcConfig gets its texts as in DataTests.</summary>
+        static JobsFileTests()
+        {
+            ProgramTexts.Load();
+        }
+
+        [Fact]
+        public void SavedFileIsRefusedAsOldFormatAndOpensAsTheCurrentOne()
+        {
+            ParameterSA saved = new ParameterSA { ProjectName = "Depot" };
+            string path = Path.GetTempFileName();
+            try
+            {
+                Assert.True(FileUtilities.SaveObjectToFile(path, saved));
+                // The order of the Home open: the old format first, then the current one.
+                Assert.False(FileUtilities.GetXMLObjectFromFile(path, out PC_Config.Parameters old));
+                Assert.Null(old);
+                Assert.True(FileUtilities.GetObjectFromFile(path, out ParameterSA read));
+                Assert.Equal("Depot", read.ProjectName);
+            }
+            finally { File.Delete(path); }
+        }
+
+        [Fact]
+        public void DocuSentToThePanelParsesBackWhole()
+        {
+            Docu sent = new Docu { GeneralNotes = new string('n', 300), FuseNotes = "F2", FuseCaseNotes = string.Empty };
+            sent.Customer.Location = "Café";
+            // The second address line is left empty: the panel's line break is read back as the
+            // Windows one, which Mono does not use.
+            sent.Customer.AddressLine1 = "Main street 1";
+            sent.Customer.Email = "a@b.be";
+            sent.Customer.Contacts.AddRange(new[] { "Ann", "Bob" });
+            sent.Installer.Phone = "0123";
+            sent.Installation.Technician = "Dirk";
+            sent.Installation.Date = new DateTime(2024, 3, 5);
+            sent.Installation.CurrentAlarm = "1.2";
+            sent.Installation.Battery = 17;
+            sent.SetModuleValue(1, 200, 3, "Hall", false);
+            sent.SetControlName(5, "Doors");
+
+            Docu read = new Docu();
+            read.Parse(sent.Packet());
+
+            Assert.Equal("Café", read.Customer.Location);
+            Assert.Equal("Main street 1", read.Customer.AddressLine1);
+            Assert.Equal("a@b.be", read.Customer.Email);
+            Assert.Equal(new[] { "Ann", "Bob" }, read.Customer.Contacts);
+            Assert.Equal("0123", read.Installer.Phone);
+            Assert.Equal("Dirk", read.Installation.Technician);
+            Assert.Equal(new DateTime(2024, 3, 5), read.Installation.Date);
+            Assert.Equal("1.2", read.Installation.CurrentAlarm);
+            Assert.Equal(17, read.Installation.Battery);
+            Assert.Equal(300, read.GeneralNotes.Length);
+            Assert.Equal("F2", read.FuseNotes);
+            Assert.Equal(string.Empty, read.FuseCaseNotes);
+            Assert.Equal("Hall", read.GetModuleValue(1, 200, 3).Name);
+            Assert.Equal("Doors", read.GetControlName(5).Name);
+            Assert.Equal(sent.LastSend.Value.Date, read.LastSend.Value.Date);
+        }
+    }
+}
