@@ -17,7 +17,7 @@ namespace MD2400SA.Tests
     {
         static DataTests()
         {
-            ProgramTexts.Load();
+            TestProgram.LoadTexts();
         }
 
         /// <summary>Fills CsvData from lines the way the Home import does.</summary>

@@ -18,7 +18,7 @@ namespace MD2400SA.Tests
     {
         static JobsEditTests()
         {
-            ProgramTexts.Load();
+            TestProgram.LoadTexts();
         }
 
         static DriverLine Line(int control, ControlModule module, int zone, int address, params int[] flags)

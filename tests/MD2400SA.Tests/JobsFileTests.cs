@@ -15,7 +15,7 @@ namespace MD2400SA.Tests
         /// <summary>A new set names its zones; PcConfig gets its texts as in DataTests.</summary>
         static JobsFileTests()
         {
-            ProgramTexts.Load();
+            TestProgram.LoadTexts();
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace MD2400SA.Tests
     {
         static JobsLogTests()
         {
-            ProgramTexts.Load();
+            TestProgram.LoadTexts();
         }
 
         private static List<byte> Reply(byte code, params byte[] body)

@@ -18,13 +18,11 @@ namespace MD2400SA.Tests
     /// </summary>
     public class JobsPanelDataTests
     {
-        static readonly Func<List<byte>, SendValue, bool> Check = (Func<List<byte>, SendValue, bool>)Delegate.CreateDelegate(
-            typeof(Func<List<byte>, SendValue, bool>), Singleton<PcConfig>.Instance,
-            typeof(PcConfig).GetMethod("CheckPacket", BindingFlags.NonPublic | BindingFlags.Instance));
+        static readonly Func<List<byte>, SendValue, bool> Check = TestProgram.CheckPacket;
 
         static JobsPanelDataTests()
         {
-            ProgramTexts.Load();
+            TestProgram.LoadTexts();
         }
 
         static int Answer(SendValue ask, byte code, params byte[] body)

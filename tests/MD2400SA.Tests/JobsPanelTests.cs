@@ -14,9 +14,7 @@ namespace MD2400SA.Tests
     /// </summary>
     public class JobsPanelTests
     {
-        static readonly Func<List<byte>, SendValue, bool> Check = (Func<List<byte>, SendValue, bool>)Delegate.CreateDelegate(
-            typeof(Func<List<byte>, SendValue, bool>), Singleton<PcConfig>.Instance,
-            typeof(PcConfig).GetMethod("CheckPacket", BindingFlags.NonPublic | BindingFlags.Instance));
+        static readonly Func<List<byte>, SendValue, bool> Check = TestProgram.CheckPacket;
 
         static List<byte> Reply(byte code, IEnumerable<byte> body)
         {

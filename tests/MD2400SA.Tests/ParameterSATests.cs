@@ -21,7 +21,7 @@ namespace MD2400SA.Tests
         /// <summary>PcConfig as Initialise leaves it for these paths: its texts and a type list.</summary>
         static ParameterSATests()
         {
-            ProgramTexts.Load();
+            TestProgram.LoadTexts();
             PcConfig config = Singleton<PcConfig>.Instance;
             if (config.Detectors == null)
             {
