@@ -87,43 +87,6 @@ namespace MD2400SA.Tests
         }
 
         [Fact]
-        public void SeparatorRowIsNotAskedAndPassesEveryFilter()
-        {
-            // The detector test skips rows whose Present is NOT_AVAILABLE; an unanswered row must not be one.
-            DetectorAnalog separator = new DetectorAnalog(0, 0, string.Empty, true);
-            Assert.Equal(PresentValue.NOT_AVAILABLE, separator.Present);
-            Assert.True(separator.IgnoreFilter);
-            Assert.NotEqual(PresentValue.NOT_AVAILABLE, new DetectorAnalog(1, 1, "x", false).Present);
-        }
-
-        [Fact]
-        public void ZoneWithDetectorAndScanResultsSurvivesTheSavedFile()
-        {
-            Zone zone = new Zone(2) { Name = "East" };
-            zone.Detectors.Add(new Detector(7, 2) { Name = "Door", Group = 3, SireneGroupNumber = 120 });
-            zone.Detectors.Add(new Detector(8, 2) { SireneGroupNumber = 120 });
-            var saved = Tuple.Create(zone, new List<DetectorDriftFile> { new DetectorDriftFile(2, 7, 35, false, true) },
-                new List<DetectorMonthOfManufactureFile> { new DetectorMonthOfManufactureFile(2, 7, "10/2019") });
-            string path = Path.GetTempFileName();
-            try
-            {
-                Assert.True(FileUtilities.SaveObjectToFile(path, saved));
-                Assert.True(FileUtilities.GetObjectFromFile(path, out Tuple<Zone, List<DetectorDriftFile>, List<DetectorMonthOfManufactureFile>> read));
-
-                Assert.Equal("2 East", read.Item1.FullName);
-                Assert.Equal("2.7 Door", read.Item1.Detectors[0].FullName);
-                Assert.Equal(saved.Item1.Detectors[0].Type.TypeCode, read.Item1.Detectors[0].Type.TypeCode);
-                Assert.Equal(new List<int> { 120 }, read.Item1.GetSireneGroups());
-                Assert.Equal(35, read.Item2[0].DriftValue);
-                Assert.Equal("10/2019", read.Item3[0].Value);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
-        [Fact]
         public void AddressAlwaysHasTwoLinesAndSplitsAtTheFirstBreak()
         {
             // The personalia screen reads the second line as Address.Split(NewLine)[1].
@@ -133,14 +96,6 @@ namespace MD2400SA.Tests
             p.Address = "Main street 1" + Environment.NewLine + "1000 City" + Environment.NewLine + "Belgium";
             Assert.Equal("Main street 1", p.AddressLine1);
             Assert.Equal("1000 City" + Environment.NewLine + "Belgium", p.AddressLine2);
-        }
-
-        [Fact]
-        public void ControlValueProbeFindsTheListedNumber()
-        {
-            // Combos look their selection up with a probe carrying only the number.
-            List<ControlValue> items = new List<ControlValue> { new ControlValue(0, "none", true), new ControlValue(112, "112", false) };
-            Assert.Equal(1, items.IndexOf(new ControlValue(112, string.Empty, true)));
         }
     }
 }

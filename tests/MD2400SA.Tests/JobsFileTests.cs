@@ -9,30 +9,13 @@ using Xunit;
 
 namespace MD2400SA.Tests
 {
-    /// <summary>The file jobs of the Home tiles: opening a saved set and the dossier's documentation.</summary>
+    /// <summary>The dossier's documentation as the panel stores it.</summary>
     public class JobsFileTests
     {
         /// <summary>A new set names its zones; PcConfig gets its texts as in DataTests.</summary>
         static JobsFileTests()
         {
             TestProgram.LoadTexts();
-        }
-
-        [Fact]
-        public void SavedFileIsRefusedAsOldFormatAndOpensAsTheCurrentOne()
-        {
-            ParameterSA saved = new ParameterSA { ProjectName = "Depot" };
-            string path = Path.GetTempFileName();
-            try
-            {
-                Assert.True(FileUtilities.SaveObjectToFile(path, saved));
-                // The order of the Home open: the old format first, then the current one.
-                Assert.False(FileUtilities.GetXMLObjectFromFile(path, out PC_Config.Parameters old));
-                Assert.Null(old);
-                Assert.True(FileUtilities.GetObjectFromFile(path, out ParameterSA read));
-                Assert.Equal("Depot", read.ProjectName);
-            }
-            finally { File.Delete(path); }
         }
 
         [Fact]

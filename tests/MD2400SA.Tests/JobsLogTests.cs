@@ -19,22 +19,6 @@ namespace MD2400SA.Tests
             TestProgram.LoadTexts();
         }
 
-        private static List<byte> Reply(byte code, params byte[] body)
-        {
-            return Packets.CreateIoPacket(0x55, 0, 0, code, 0, new List<byte>(body));
-        }
-
-        [Fact]
-        public void AnEmptyLogbookAnsweredWithClearEndsTheAsk()
-        {
-            SerialProtocol link = new SerialProtocol(null, (r, s) => s.ReplyCodes.Contains(new IoPacket(r).Code), 0xE0, 0xE1, false);
-            link.Send(PcConfigSA.AskLogbook(false, new DateTime(2000, 1, 1), new DateTime(2024, 3, 2), 500, 0), 10, 2, null, null);
-
-            link.Receive(Reply((byte)IoCode.Clear).ToArray(), Reply((byte)IoCode.Clear).Count);
-
-            Assert.Equal(0, link.PacketCount);
-        }
-
         [Fact]
         public void EveryLogbookTypeHasATextAndAnAlarmNamesItsPlace()
         {

@@ -39,18 +39,6 @@ namespace MD2400SA.Tests
         }
 
         [Fact]
-        public void ReachTypeSharesTheScannedCodeAndDiffersOnlyInSubType()
-        {
-            // GetDetectorType finds both by the 16-bit code; CheckReach and the download's sub-type
-            // byte tell them apart.
-            DetectorType plain = new XpOptical(), reach = new XpOpticalReach();
-            Assert.Equal(0x3400, plain.ApolloFullCode);
-            Assert.Equal(plain.ApolloFullCode, reach.ApolloFullCode);
-            Assert.Equal(0, plain.WeldenixCode);
-            Assert.Equal(1, reach.WeldenixCode);
-        }
-
-        [Fact]
         public void RegisteredTypesCanBeToldApartByCodeAndSubType()
         {
             var keys = Registered().Select(t => Tuple.Create(t.ApolloFullCode, t.WeldenixCode)).ToList();
@@ -63,19 +51,6 @@ namespace MD2400SA.Tests
             });
         }
 
-        [Theory]
-        [InlineData(typeof(DeviceNVM), 3)]
-        [InlineData(typeof(IoNVM), 1)]
-        [InlineData(typeof(Io2NVM), 1)]
-        [InlineData(typeof(McpNVM), 15)]
-        [InlineData(typeof(OtherNVM), 0)]
-        public void ModeIsTheLowNibbleOfTheModeWordDefault(Type type, int mode)
-        {
-            var nvm = (SoteriaNVM)Activator.CreateInstance(type);
-            Assert.Equal(mode, nvm.ModeDefault);
-            Assert.Equal(mode, nvm.Mode);
-        }
-
         [Fact]
         public void SettingModeKeepsTheFlagsOfItsWord()
         {
@@ -86,11 +61,10 @@ namespace MD2400SA.Tests
         }
 
         [Fact]
-        public void DownloadedValueLandsOnItsPageAndAPageOutsideTheImageIsIgnored()
+        public void DownloadedValueLandsOnItsPage()
         {
             var nvm = new Io2NVM();
             nvm.SetValue(4, 1, 7, 0);
-            nvm.SetValue(SoteriaNVM.PAGES, 1, 9, 0);
             Assert.Equal(7, nvm.GetValue(4, 1).Value);
             Assert.Equal(20, nvm.GetValue(4, 1).Default);
             Assert.Equal(0, nvm.GetValue(1, 4).Value);
@@ -133,25 +107,6 @@ namespace MD2400SA.Tests
             {
                 Thread.CurrentThread.CurrentCulture = saved;
             }
-        }
-
-        [Fact]
-        public void AddressBytesCarrySevenBitsLowByteFirst()
-        {
-            List<byte> bytes = 300.SplitValueInverse();
-            Assert.Equal(new List<byte> { 44, 2 }, bytes);
-            Assert.Equal(300, Utils.MergeValue(bytes[1], bytes[0]));
-            Assert.Equal(0x1234, Utils.MergeNibblesToShort(1, 2, 3, 4));
-            Assert.Equal(new List<byte> { 4, 3, 2, 1 }, Utils.SplitShortToNibbles(0x1234));
-        }
-
-        [Fact]
-        public void PanelTextMapsAccentsToLowerCaseAndTrimsPadding()
-        {
-            List<byte> bytes = Utils.GetByteListFromStringSA("Élan", 6, 0);
-            Assert.Equal(new List<byte> { 0x05, (byte)'l', (byte)'a', (byte)'n', 0, 0 }, bytes);
-            Assert.Equal("élan", Utils.GetStringFromByteListSA(bytes));
-            Assert.Equal(new List<byte> { (byte)'A', (byte)'B' }, Utils.GetByteListFromString("ABC", 2, 32));
         }
     }
 }

@@ -49,6 +49,8 @@ namespace MD2400SA.Tests
             try
             {
                 Assert.True(FileUtilities.SaveObjectToFile(path, p));
+                // The order of the Home open: the old format first, then the current one.
+                Assert.False(FileUtilities.GetXMLObjectFromFile(path, out PC_Config.Parameters old));
                 Assert.True(FileUtilities.GetObjectFromFile(path, out ParameterSA read));
 
                 Assert.Equal(new[] { 4, 12 }, read.Zones[0].Detectors.Select(d => d.Address));

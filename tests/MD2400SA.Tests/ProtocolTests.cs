@@ -156,6 +156,10 @@ namespace MD2400SA.Tests
             Assert.Equal(1, link.PacketCount);
             Feed(link, Reply((byte)IoCode.ExReport, 0));
             Assert.Equal(0, link.PacketCount);
+            // An empty logbook answers with Clear, which ends the ask too.
+            link.Send(ask, 10, 2, null, null);
+            Feed(link, Reply((byte)IoCode.Clear));
+            Assert.Equal(0, link.PacketCount);
         }
     }
 }

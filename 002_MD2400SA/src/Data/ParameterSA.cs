@@ -22,8 +22,6 @@ namespace MD2400SA.Data
         public const int FLAG_GENERAL_FAULT = 8;
         public const int FLAG_SILENCE = 17;
         public const int MAX_CONTROLS = 100;
-        public const int MIN_SIRENE_GROUP = 112;
-        public const int MAX_SIRENE_GROUP = 126;
         public const int MAX_ADDRESS = 126;
         public const int MAX_ADDRESS_SOTERIA = 254;
 

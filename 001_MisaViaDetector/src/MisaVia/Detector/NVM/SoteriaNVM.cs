@@ -56,15 +56,10 @@ namespace MisaVia.Detector.NVM
     }
 
     /// <summary>
-    /// Sets the bits of a word outside keepMask (0 replaces the whole word). A page outside the
-    /// image, as a panel may report, is ignored.
+    /// Sets the bits of a word outside keepMask (0 replaces the whole word).
     /// </summary>
     public void SetValue(int page, int index, int value, int keepMask)
     {
-      if (page < 0 || page >= PAGES)
-      {
-        return;
-      }
       SoteriaNVMValue cell = this.GetValue(page, index);
       cell.Value = (cell.Value & keepMask) | (value & ~keepMask);
     }
