@@ -1,12 +1,16 @@
 using MD2400SA.Data;
 using MD2400SA.Utilities;
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Resources;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MD2400SA.Tests
 {
-    /// <summary>The licence decision and the fixed-size queue, along paths that touch no WPF type.</summary>
+    /// <summary>The built pages, the licence decision and the fixed-size queue, along paths that touch no WPF type.</summary>
     public class ShellTests
     {
         static LicenseData.LicenseStatus Status(bool found, bool clockSetBack, DateTime end, string code, string driverCode)
@@ -46,6 +50,31 @@ namespace MD2400SA.Tests
 
             Assert.Equal(0, queue.Count);
             Assert.Equal(3, queue.Last);
+        }
+
+        [Fact]
+        public void StartPageAndThePicturesPagesNameAreBuiltWhereTheyAreAsked()
+        {
+            HashSet<string> built = new HashSet<string>();
+            using (ResourceReader reader = new ResourceReader(typeof(PcConfig).Assembly.GetManifestResourceStream("MD2400SA.g.resources")))
+                foreach (DictionaryEntry entry in reader)
+                    built.Add((string)entry.Key);
+            string src = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(src, "002_MD2400SA")))
+                src = Path.GetDirectoryName(src.TrimEnd(Path.DirectorySeparatorChar));
+            src = Path.Combine(src, "002_MD2400SA", "src");
+
+            string start = Regex.Match(File.ReadAllText(Path.Combine(src, "App.xaml")), "StartupUri=\"/([^\"]+)\\.xaml\"").Groups[1].Value;
+            Assert.Contains(start.ToLowerInvariant() + ".baml", built);
+            foreach (string page in Directory.GetFiles(src, "*.xaml", SearchOption.AllDirectories))
+            {
+                // Relative to the page: the folder it is built in.
+                string folder = Path.GetDirectoryName(page).Substring(src.Length).Replace('\\', '/').Trim('/').ToLowerInvariant() + "/";
+                if (!built.Contains(folder + Path.GetFileNameWithoutExtension(page).ToLowerInvariant() + ".baml"))
+                    continue;
+                foreach (Match picture in Regex.Matches(File.ReadAllText(page), "Source=\"([^\"{:/]+\\.png)\""))
+                    Assert.Contains(folder + picture.Groups[1].Value.ToLowerInvariant(), built);
+            }
         }
     }
 }
