@@ -21,6 +21,7 @@ namespace MD2400SA.Data
         public int              PositionRelay { get; set; }
         public int              Zone { get; set; }
         public ControlModule    Module { get; set; }
+        public string           ModuleName { get { return Singleton<PcConfig>.Instance.Parameters.GetModuleName(Module, Zone, Address); } }
 
         public DriverLine()
         {

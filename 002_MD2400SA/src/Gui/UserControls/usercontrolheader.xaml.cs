@@ -17,7 +17,7 @@ namespace MD2400SA.Gui.UserControls
     {
       InitializeComponent();
 
-      this.lblConfigTool.Text = string.Format("PC Config SA v{0}.{1}", Data.Constants.MAIN_VERSION, Data.Constants.SUB_VERSION);
+      this.lblConfigTool.Text = string.Format("PC Config SA v{0}.{1}", 1, 6);
       // Set once at construction in the current culture's short format; nothing here refreshes it
       // later.
       this.lblDate.Text = DateTime.Now.ToShortDateString();

@@ -176,8 +176,8 @@ namespace MD2400SA.Gui.Windows
 
         private void AddValues(DetectorRange range)
         {
-            // Start stays 0 until the panel reported the zone's range.
-            if (!range.Selected || range.Start == 0)
+            // Start and Stop stay 1, as DetectorRange sets them, until the panel reports the range.
+            if (!range.Selected || (range.Start == 1 && range.Stop == 1))
                 return;
             foreach (int detector in GeneralUtilities.GetRange(range.Start, range.Stop))
             {
@@ -198,7 +198,7 @@ namespace MD2400SA.Gui.Windows
                 mPointer = -1;
                 AddValues(mRange[0]);
                 // Zone 1 and zone 2 rows are split by a separator row.
-                if (mValues.Count > 0 && mRange[1].Selected && mRange[1].Start != 0)
+                if (mValues.Count > 0 && mRange[1].Selected && !(mRange[1].Start == 1 && mRange[1].Stop == 1))
                     mValues.Add(new DetectorAnalog(0, 0, string.Empty, true));
                 AddValues(mRange[1]);
 
