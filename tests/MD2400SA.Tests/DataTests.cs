@@ -55,11 +55,20 @@ namespace MD2400SA.Tests
         }
 
         [Fact]
-        public void CsvUnnamedDetectorReadsBackButOneWithoutGroupIsRefused()
+        public void CsvExportOfAnUnnamedUngroupedDetectorImportsBackToTheSameSet()
         {
-            // Export writes detectors as they are: unnamed ones with an empty name field.
-            Assert.Empty(Read("D;2;7;;3").CheckValid());
-            Assert.True(Assert.Single(Read("D;2;7;Door;0").CheckValid()).Error);
+            ParameterSA p = new ParameterSA();
+            p.AddDetectors(2, new List<Detector> { new Detector(7, 2) }, false, false, false);
+            // Each detector line as the Home export writes it: "D;2;7;;0".
+            CsvData data = Read(p.Zones.SelectMany(z => z.Detectors.Select(d => $"D;{z.Number};{d.Address};{d.Name};{d.Group}")).ToArray());
+            Assert.Empty(data.CheckValid());
+
+            // The import's apply step for a detector the set holds.
+            CsvDetector read = data.Detectors.Single();
+            p.AddGroups(new List<int> { read.Group });
+            Assert.False(p.ChangeGroup(new List<Tuple<Detector, int>> { Tuple.Create(p.Zones[1].Detectors.Single(), read.Group) }, false));
+            Assert.Empty(p.Groups);
+            Assert.Equal(0, p.Zones[1].Detectors.Single().Group);
         }
 
         [Fact]

@@ -18,14 +18,13 @@ namespace MD2400SA.Tests
     /// <summary>The parameter set: file, old format, upload pages and the editing rules.</summary>
     public class ParameterSATests
     {
-        /// <summary>PcConfig as Initialise leaves it for these paths: its texts and a type list.</summary>
+        /// <summary>PcConfig as Initialise leaves it for these paths: its texts, types and behaviours.</summary>
         static ParameterSATests()
         {
             TestProgram.LoadTexts();
-            PcConfig config = Singleton<PcConfig>.Instance;
-            if (config.Detectors == null)
+            if (Singleton<PcConfig>.Instance.Detectors == null)
             {
-                typeof(PcConfig).GetProperty("Detectors").SetValue(config, new List<DetectorType>());
+                TestProgram.InitData();
             }
         }
 
@@ -71,9 +70,11 @@ namespace MD2400SA.Tests
             var old = new PC_Config.Parameters();
             old.Zone2.Name = "Cellar";
             old.Groups.Add(new PC_Config.Group(2, "Stairs"));
-            old.Net1.Add(new PC_Config.Device { Address = 5, Zone = 1, Group = 2, Name = "Office", Devicetype = new PC_Config.DeviceType(0x1400) });
-            old.Net1.Add(new PC_Config.Device { Address = 1030, Zone = 1, Group = 2, Name = "Bell", Devicetype = new PC_Config.DeviceType(0x601) });
-            old.Net2.Add(new PC_Config.Device { Address = 7, Zone = 2, Group = 2, Name = "Cellar door", Devicetype = new PC_Config.DeviceType(0x1F00) });
+            // An optical as a new Device types it, a siren group sounder and a call point of 003's catalogue.
+            old.Net1.Add(new PC_Config.Device { Address = 5, Zone = 1, Group = 2, Name = "Office" });
+            old.Net1.Add(new PC_Config.Device { Address = 1030, Zone = 1, Group = 2, Name = "Bell", Devicetype = old.DeviceTypes[0x601, 0],
+                Behaviour = PC_Config.Parameters.DeviceBehaviour.SireneGroep, SirenGroupNumber = 112 });
+            old.Net2.Add(new PC_Config.Device { Address = 7, Zone = 2, Group = 2, Name = "Cellar door", Devicetype = old.DeviceTypes[0x1F00, 0] });
             var xml = new StringWriter();
             new XmlSerializer(typeof(PC_Config.Parameters)).Serialize(xml, old);
             string path = Path.GetTempFileName();
@@ -89,6 +90,11 @@ namespace MD2400SA.Tests
                 Assert.Equal("Office", p.Zones[0].Detectors[0].Name);
                 Assert.Equal(7, p.Zones[1].Detectors.Single().Address);
                 Assert.True(p.Zones.SelectMany(z => z.Detectors).All(d => d.Group == 2 && d.Zone == (d.Address == 7 ? 2 : 1)));
+                // Types as the program knows them, LevelProfile 0 as level 1, and behaviours the print finds in the program's list.
+                Assert.IsType<XpOptical>(p.Zones[0].Detectors[0].Type);
+                Assert.IsType<XpMcp>(p.Zones[1].Detectors[0].Type);
+                Assert.All(p.Zones.SelectMany(z => z.Detectors), d => Assert.Equal(1, d.Level));
+                Assert.All(p.Zones.SelectMany(z => z.Detectors), d => Assert.Contains(Singleton<PcConfig>.Instance.Behaviour, b => b.Value == d.Behaviour));
                 Assert.Equal("Cellar", p.Zones[1].Name);
                 Assert.Equal("Stairs", p.Groups.Single().Name);
                 Assert.Equal(2, p.EvacReactionTimeMinutes);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Resources;
 using MisaVia;
+using MisaVia.Detector;
 using MisaVia.Protocol;
 using Xunit;
 
@@ -24,6 +25,22 @@ namespace MD2400SA.Tests
         {
             Set("mResourceManager", "MD2400SA.Properties.Resources");
             Set("mResourceManagerLog", "MD2400SA.Properties.logentrytypes");
+        }
+
+        /// <summary>Runs PcConfig's InitData on the lists Initialise makes: the registered types and behaviours.</summary>
+        internal static void InitData()
+        {
+            PcConfig config = Singleton<PcConfig>.Instance;
+            foreach (string list in new[] { "Detectors", "Behaviour", "ControlFlags" })
+            {
+                PropertyInfo property = typeof(PcConfig).GetProperty(list);
+                property.SetValue(config, Activator.CreateInstance(property.PropertyType));
+            }
+            foreach (string list in new[] { "mDetectorsEN54", "mDetectorsReach" })
+            {
+                typeof(PcConfig).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(config, new List<DetectorType>());
+            }
+            typeof(PcConfig).GetMethod("InitData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(config, null);
         }
 
         static void Set(string field, string baseName)

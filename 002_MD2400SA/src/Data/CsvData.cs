@@ -74,8 +74,8 @@ namespace MD2400SA.Data
                 {
                     result.Add(new CsvErrorWarning(Message("detector", id, GetString("invalid_value"))));
                 }
-                // A detector needs a group before the parameters can be accepted.
-                if ((detector.Group < 1) || (detector.Group > 64))
+                // Group 0 is none: the export writes it for an ungrouped detector and the import keeps it.
+                if ((detector.Group < 0) || (detector.Group > 64))
                 {
                     result.Add(new CsvErrorWarning(Message("detector", id, string.Format(GetString("max_number_group_x"), 64))));
                 }

@@ -44,8 +44,8 @@ namespace MD2400SA.Data
             EvacDirectTime = new DateTime(1, 1, 1, old.EvacSwitchTime.Hour, old.EvacSwitchTime.Minute, 0);
             EvacReactionTimeMinutes = (int)old.EvacReactionTime.TotalMinutes;
 
-            ConvertZone(old.Zone1, old.Net1, Zones[0]);
-            ConvertZone(old.Zone2, old.Net2, Zones[1]);
+            ConvertZone(old.Zone1, old.Net1, old.DeviceTypes, Zones[0]);
+            ConvertZone(old.Zone2, old.Net2, old.DeviceTypes, Zones[1]);
 
             foreach (Old.DetectionProfile profile in old.DetectionProfiles)
             {
@@ -121,7 +121,7 @@ namespace MD2400SA.Data
         /// One loop (net) of the old set into its zone. Sounders kept addresses from 1025 there;
         /// their panel address is the display address (003 DeviceNet.DisplayAddress).
         /// </summary>
-        private static void ConvertZone(Old.Zone oldZone, Old.DeviceNet net, Zone zone)
+        private static void ConvertZone(Old.Zone oldZone, Old.DeviceNet net, Old.DeviceTypeList types, Zone zone)
         {
             zone.Name = oldZone.Name;
             zone.Resistance = oldZone.LineResistance;
@@ -132,8 +132,9 @@ namespace MD2400SA.Data
                 {
                     Name = device.Name,
                     Group = device.Group,
-                    Level = device.LevelProfile,
-                    Behaviour = (DetectorBehaviour)(byte)device.Behaviour,
+                    Level = device.LevelProfile + 1,
+                    // 003's codes; a siren group member has no behaviour here, only its SireneGroupNumber.
+                    Behaviour = device.Behaviour == Old.Parameters.DeviceBehaviour.SireneGroep ? DetectorBehaviour.DEFAULT : (DetectorBehaviour)(byte)device.Behaviour,
                     Active = device.Active,
                     LED = device.LED,
                     Wireless = device.Wireless,
@@ -148,7 +149,12 @@ namespace MD2400SA.Data
                 };
                 if (device.Devicetype != null)
                 {
-                    detector.Type = Singleton<PcConfig>.Instance.GetDetectorType(device.Devicetype.TypeCode, true, device.Devicetype.SubID)[0];
+                    // 003's catalogue entry of the core and sub ID holds the protocols (a type made from its
+                    // core alone, as a new 003 Device has, holds none). The program knows a core that speaks
+                    // XP by its XP code (XpOptical 0x3400 for 0x1400), any other by 003's code.
+                    Old.DeviceType type = types[device.Devicetype.CoreID, device.Devicetype.SubID] ?? device.Devicetype;
+                    int code = type.SupportsProtocol(Old.Parameters.DeviceProtocol.XP) ? 0x2000 | type.CoreID : type.TypeCode;
+                    detector.Type = Singleton<PcConfig>.Instance.GetDetectorType(code, true, type.SubID)[0];
                 }
                 zone.Detectors.Add(detector);
                 return false;
