@@ -35,7 +35,8 @@ namespace MD2400SA.Gui.Windows
 
             mStarted = false;
             mPointer = -1;
-            mRange = new List<DetectorRange>() { new DetectorRange(1, true), new DetectorRange(2, false) };
+            // Start 0 marks a range the panel has not reported yet.
+            mRange = new List<DetectorRange>() { new DetectorRange(1, true) { Start = 0 }, new DetectorRange(2, false) { Start = 0 } };
             mValues = new ObservableCollection<DetectorAnalog>();
 
             mField.Values = mValues;
@@ -176,8 +177,7 @@ namespace MD2400SA.Gui.Windows
 
         private void AddValues(DetectorRange range)
         {
-            // Start and Stop stay 1, as DetectorRange sets them, until the panel reports the range.
-            if (!range.Selected || (range.Start == 1 && range.Stop == 1))
+            if (!range.Selected || range.Start == 0)
                 return;
             foreach (int detector in GeneralUtilities.GetRange(range.Start, range.Stop))
             {
@@ -198,7 +198,7 @@ namespace MD2400SA.Gui.Windows
                 mPointer = -1;
                 AddValues(mRange[0]);
                 // Zone 1 and zone 2 rows are split by a separator row.
-                if (mValues.Count > 0 && mRange[1].Selected && !(mRange[1].Start == 1 && mRange[1].Stop == 1))
+                if (mValues.Count > 0 && mRange[1].Selected && mRange[1].Start != 0)
                     mValues.Add(new DetectorAnalog(0, 0, string.Empty, true));
                 AddValues(mRange[1]);
 
