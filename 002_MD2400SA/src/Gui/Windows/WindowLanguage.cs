@@ -64,6 +64,13 @@ namespace MD2400SA.Gui.Windows
             mBtnReset = null;
             mBtnSilence = null;
 
+            // Subscribed before the window's constructor sends its first request, so a reply that
+            // comes before Loaded still reaches it. The main window is made before PcConfig has
+            // its serial link and subscribes on Loaded.
+            if (!main)
+            {
+                Singleton<PcConfig>.Instance.Serial.PacketReceived += PacketReceived;
+            }
             Loaded += WindowLanguage_Loaded;
             Unloaded += WindowLanguage_Unloaded;
             Initialized += WindowLanguage_Initialized;
@@ -192,7 +199,10 @@ namespace MD2400SA.Gui.Windows
             Singleton<PcConfig>.Instance.LanguageChanged += LanguageChanged;
             Singleton<PcConfig>.Instance.CentralConnected += CentralConnected;
             Singleton<PcConfig>.Instance.TechnicianChanged += TechnicianChanged;
-            Singleton<PcConfig>.Instance.Serial.PacketReceived += PacketReceived;
+            if (mMain)
+            {
+                Singleton<PcConfig>.Instance.Serial.PacketReceived += PacketReceived;
+            }
 
             // Pushes the current state once, so the window is correct before any change event
             // arrives.
