@@ -26,7 +26,7 @@ namespace MD2400SA.Data
             {
                 for (int address = zone2_start; address <= zone2_stop; address++)
                 {
-                    Detectors.Add(Tuple.Create(1, address));
+                    Detectors.Add(Tuple.Create(2, address));
                 }
             }
         }
