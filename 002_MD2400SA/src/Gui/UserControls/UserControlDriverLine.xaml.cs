@@ -231,13 +231,14 @@ namespace MD2400SA.Gui.UserControls
                 var oldModule = DriverLine.Module;
                 var oldZone = DriverLine.Zone;
                 var oldAddress = DriverLine.Address;
+                var oldPosition = DriverLine.PositionRelay;
+                var oldValues = DriverLine.RelayValues.ToList();
 
                 DriverLine.Module = x.Module;
                 DriverLine.Zone = x.Zone;
                 DriverLine.Address = x.Address;
                 // Values are converted from the old module type before the change is confirmed, so
-                // a refused change restores module, zone and address but not the values altered
-                // here.
+                // a refused change restores module, zone, address and the values.
                 DriverLine.UpdateValues(oldModule, false);
 
                 // mChanged acts as a veto: false means the edit was refused and the line is put
@@ -247,6 +248,9 @@ namespace MD2400SA.Gui.UserControls
                     DriverLine.Module = oldModule;
                     DriverLine.Zone = oldZone;
                     DriverLine.Address = oldAddress;
+                    DriverLine.PositionRelay = oldPosition;
+                    DriverLine.RelayValues.Clear();
+                    DriverLine.RelayValues.AddRange(oldValues);
                 }
 
                 // Both refreshes run even after a rollback, so the display matches the line's
