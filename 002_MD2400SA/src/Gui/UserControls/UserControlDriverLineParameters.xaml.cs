@@ -65,6 +65,7 @@ namespace MD2400SA.Gui.UserControls
 			// writes the same value back and calls SelectedChange.
 			cbSelect.IsChecked = Data.Selected;
 
+			pnlFlags.Children.Clear();
 			foreach (ControlFlagGui item in Data.Flags)
 			{
 				// Index -1 marks a column with no flag. An 18-wide blank label fills its place so
@@ -254,14 +255,18 @@ namespace MD2400SA.Gui.UserControls
 			bool value = dr.IsChecked.GetValueOrDefault();
 
 			// The bit is written first and then Changed is asked. On refusal the bit and the
-			// checkbox are set back. Setting IsChecked re-enters this handler with the opposite
-			// value, which calls Changed once more.
+			// checkbox are set back. The handler is detached while IsChecked is set back, so it
+			// is not re-entered.
 			Data.ControlLine.Flags = Data.ControlLine.Flags.SetBit(flag.Index, value);
 
 			if (!Data.Changed())
 			{
 				Data.ControlLine.Flags = Data.ControlLine.Flags.SetBit(flag.Index, !value);
+				dr.Checked -= CheckBox_Checked;
+				dr.Unchecked -= CheckBox_Checked;
 				dr.IsChecked = !value;
+				dr.Checked += CheckBox_Checked;
+				dr.Unchecked += CheckBox_Checked;
 			}
 		}
 
