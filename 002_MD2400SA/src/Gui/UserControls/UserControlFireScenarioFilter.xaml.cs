@@ -93,7 +93,7 @@ namespace MD2400SA.Gui.UserControls
 
 		private bool CheckDetector(FireScenario i, Tuple<int, int> detector)
 		{
-			return i.Detectors.Exists(d => d.Zone == detector.Item1 && d.Address == detector.Item2);
+			return detector != null && i.Detectors.Exists(d => d.Zone == detector.Item1 && d.Address == detector.Item2);
 		}
 
 		private bool CheckGroup(FireScenario i, Tuple<int, int> group)
@@ -109,6 +109,11 @@ namespace MD2400SA.Gui.UserControls
 		private Tuple<int, int> GetValueDetector(object b)
 		{
 			Detector det = b as Detector;
+
+			if (det == null)
+			{
+				return null;
+			}
 
 			return Tuple.Create<int, int>(det.Zone, det.Address);
 		}
