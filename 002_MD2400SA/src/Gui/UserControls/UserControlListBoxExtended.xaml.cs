@@ -144,15 +144,16 @@ namespace MD2400SA.Gui.UserControls
 
         private void lbData_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
-            // Stops the wheel event at the data list and raises a fresh MouseWheel event on it, so
-            // the scroll does not travel on to outer containers.
+            // Stops the wheel event at the data list and raises a fresh MouseWheel event on its
+            // inner scroll viewer, so the scroll does not travel on to outer containers.
             e.Handled = true;
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
             {
                 RoutedEvent = UIElement.MouseWheelEvent,
                 Source = e.Source
             };
-            lbData.RaiseEvent(eventArg);
+            ScrollViewer scrollViewerData = GetDescendantByType(lbData, typeof(ScrollViewer)) as ScrollViewer;
+            scrollViewerData.RaiseEvent(eventArg);
         }
 
         private void lbData_MouseMove(object sender, MouseEventArgs e)
