@@ -1486,7 +1486,7 @@ namespace MD2400SA.Gui.UserControls
                             {
                                 errorZones.Add(zone);
                             }
-                            if (zone.Detectors.Exists(d => d.Address == 128))
+                            if (zone.Detectors.Exists(d => d.Address == newSirenGroup + 128))
                             {
                                 errorZones.Add(zone);
                             }
