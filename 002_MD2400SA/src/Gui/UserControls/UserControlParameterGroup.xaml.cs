@@ -698,7 +698,11 @@ namespace MD2400SA.Gui.UserControls
             // detectors, not file names.
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                SetDetectorGroups(e.Data.GetData(DataFormats.FileDrop) as object[]);
+                object[] dropped = e.Data.GetData(DataFormats.FileDrop) as object[];
+                if (dropped != null && dropped.All(o => o is Detector))
+                {
+                    SetDetectorGroups(dropped);
+                }
             }
         }
 
