@@ -200,7 +200,7 @@ namespace MD2400SA.Gui.UserControls
         {
             tbCentralName.Text = mParameter.CentralName;
             tbProjectName.Text = mParameter.ProjectName;
-            cbControlGeneral.SelectedIndex = mParameter.GeneralControl;
+            cbControlGeneral.SelectedItem = cbControlGeneral.Items.Cast<ControlValue>().ToList().Where(v => v.Value == mParameter.GeneralControl).FirstOrDefault();
             cbWinterSummer.IsChecked = mParameter.SummerWinter;
             cbAutoResetFaults.IsChecked = mParameter.AutomaticResetFault;
             cbRepeatPanel1.IsChecked = mParameter.RepeatPanel1 == 1;
