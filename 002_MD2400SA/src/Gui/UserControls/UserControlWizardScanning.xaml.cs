@@ -524,12 +524,12 @@ namespace MD2400SA.Gui.UserControls
             this.mMutex.WaitOne();
             if (this.mScanning.Count > 0)
             {
-                // Skipping zone 1 is offered only while zone 1 is still being scanned and it
-                // already holds at least its expected count of detectors.
-                this.btnNextZone.IsEnabled = this.mWindow.Parameter.Zones[0].Detectors.Count >= this.mWindow.Parameter.Zones[0].WizardDetector && this.mScanning[0].Item1 == 1;
                 this.pbScanning.Value++;
                 Tuple<int, int> tuple = this.mScanning[0];
                 this.mScanning.RemoveAt(0);
+                // Skipping zone 1 is offered only while zone 1 requests are still queued and it
+                // already holds at least its expected count of detectors.
+                this.btnNextZone.IsEnabled = this.mWindow.Parameter.Zones[0].Detectors.Count >= this.mWindow.Parameter.Zones[0].WizardDetector && this.mScanning.Count > 0 && this.mScanning[0].Item1 == 1;
                 this.lblScanInfo.Content = string.Format("{0} > {1} {2} {3} {4}", Singleton<PcConfig>.Instance.GetString("scan"), Singleton<PcConfig>.Instance.GetString("zone"), tuple.Item1, Singleton<PcConfig>.Instance.GetString("detector"), tuple.Item2);
                 Singleton<PcConfig>.Instance.Serial.Send(Protocol.PcConfigSA.AskDetectorType(tuple.Item1, tuple.Item2, 0), 0x05, 0x02, this.TimeoutCallBack, this.RetryCallBack);
             }
