@@ -291,9 +291,10 @@ namespace MD2400SA.Gui.Windows
         {
             if (lbAddModules.SelectedItems.Count > 0)
             {
+                bool mixed = mAddValues.Any(d => d.Module != mAddValues[0].Module);
                 foreach (ModuleGui item in lbAddModules.SelectedItems.Cast<ModuleGui>().ToList()) { mAddValues.Remove(item); }
                 bool clear = mAddValues.Count == 0;
-                CheckOutput(clear, false);
+                CheckOutput(clear, mixed && !clear);
             }
         }
 
