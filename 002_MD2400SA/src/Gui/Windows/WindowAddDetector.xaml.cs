@@ -225,14 +225,11 @@ namespace MD2400SA.Gui.Windows
                                 int detectorModify = (int)b.Tag;
                                 if (range.Contains(detectorModify))
                                 {                                   
-                                    // A click on the shift anchor itself has already toggled it,
-                                    // so its state is inverted here to keep the anchor as the
-                                    // reference; every other address in the range takes the
-                                    // anchor's new state, selected or cleared together.
-                                    bool found = mSelectionDetectors.Exists((t) => { return (int)t.Tag == detectorModify; });
-                                    if (detectorModify == mShiftFirst.Item2)
-                                        found = !found;
-                                    ManageSelectionDirect(b, !found);
+                                    // The shift anchor keeps its state as the reference; every
+                                    // other address in the range takes the anchor's state,
+                                    // selected or cleared together.
+                                    bool found = mSelectionDetectors.Exists((t) => { return (int)t.Tag == mShiftFirst.Item2; });
+                                    ManageSelectionDirect(b, found);
                                 }
                             }
                         }
