@@ -360,13 +360,12 @@ namespace MD2400SA.Gui.Windows
 									int.Parse(Encoding.ASCII.GetString(packet.Body.GetRange((int)BucketBrigadeGroup71.OFFSET_SEQUENTIAL_NUMBER, 3).ToArray())),
 									Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup71.OFFSET_TIME_HH], packet.Body[(int)BucketBrigadeGroup71.OFFSET_TIME_MM]),
 									mValues.FirstOrDefault((val) => val.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_HIGH],
-										packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_LOW]) && val.Zone == packet.Body[(int)BucketBrigadeGroup71.OFFSET_ZONE])!.NameSingle,
+										packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_LOW]) && val.Zone == packet.Body[(int)BucketBrigadeGroup71.OFFSET_ZONE])?.NameSingle ?? string.Empty,
 											mValues.FirstOrDefault((val) => val.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_HIGH],
-												packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_LOW]) && val.Zone == packet.Body[(int)BucketBrigadeGroup71.OFFSET_ZONE])!.NameSingle));
-								// The filter check reads mResult[0], which only matches the new
-								// item while the list is empty. Sort() below reorders the list
-								// afterwards.
-								mResult[0].Visible = ucFilter.CheckValue(mResult[0]).Item2;
+												packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_LOW]) && val.Zone == packet.Body[(int)BucketBrigadeGroup71.OFFSET_ZONE])?.NameSingle ?? string.Empty));
+								// The filter check reads the last item, which is the one just
+								// added. Sort() below reorders the list afterwards.
+								mResult[mResult.Count - 1].Visible = ucFilter.CheckValue(mResult[mResult.Count - 1]).Item2;
 
 								DetectorAnalog? free = mValues.FirstOrDefault((da) => da.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_HIGH],
 									packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_LOW]) &&
