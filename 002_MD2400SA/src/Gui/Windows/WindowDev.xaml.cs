@@ -8,6 +8,7 @@ namespace MD2400SA.Gui.Windows
         public WindowDev() : base(false, false)
         {
             InitializeComponent();
+            Closed += (s, args) => PcConfig.Instance.Debuglistener.DebugReceived -= Debuglistener_DebugReceived;
         }
 
         protected override void LanguageChanged(object sender)
