@@ -466,9 +466,8 @@ namespace MD2400SA.Gui.Windows
                     while (c < visual.Count)
                     {
                         // The print items are split into pages whose content is under 550 units
-                        // high. An item taller than that on its own yields an empty page and is
-                        // never placed, so the loop does not end.
-                        if (!(totalHeight + visual[c].Height + visual[c].Margin.Top + visual[c].Margin.Bottom < 550))
+                        // high. An item taller than that on its own gets a page to itself.
+                        if ((panel.Children.Count > 0) && !(totalHeight + visual[c].Height + visual[c].Margin.Top + visual[c].Margin.Bottom < 550))
                             break;
 
                         totalHeight += visual[c].Height + visual[c].Margin.Top + visual[c].Margin.Bottom;
