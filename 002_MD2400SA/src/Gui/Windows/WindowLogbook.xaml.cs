@@ -157,14 +157,10 @@ namespace MD2400SA.Gui.Windows
                                     try
                                     {
                                         // Six bytes: year offset from 2000, month, day, hour,
-                                        // minute, second. An invalid date throws and the catch
-                                        // drops the record.
-                                        DateTime time = new DateTime(packet.Body[index++] + 2000,
-                                                                    packet.Body[index++],
-                                                                    packet.Body[index++],
-                                                                    packet.Body[index++],
-                                                                    packet.Body[index++],
-                                                                    packet.Body[index++]);
+                                        // minute, second. The date is built once the whole record
+                                        // is read, so an invalid date only drops this record.
+                                        Int32 timeIndex = index;
+                                        index += 6;
 
                                         // Low nibble of the first byte and low five bits of the
                                         // second byte, so 0..511. For example, 0x05 and 0x02 give
@@ -210,6 +206,13 @@ namespace MD2400SA.Gui.Windows
 
                                         String infoText = Utils.GetStringFromByteListSA(packet.Body.GetRange(index + 1, packet.Body[index]));
                                         index += packet.Body[index] + 1;
+
+                                        DateTime time = new DateTime(packet.Body[timeIndex] + 2000,
+                                                                    packet.Body[timeIndex + 1],
+                                                                    packet.Body[timeIndex + 2],
+                                                                    packet.Body[timeIndex + 3],
+                                                                    packet.Body[timeIndex + 4],
+                                                                    packet.Body[timeIndex + 5]);
 
                                         // Only add numbers that were not received yet
                                         if (!mOriginalValues.Exists(li => li.Number == (number + 1)))
