@@ -36,9 +36,9 @@ namespace MD2400SA.Gui.Windows
         private void btnApply_Click(object sender, RoutedEventArgs e)
         {
             TechnicianGui tmg = cbTechnicianMode.SelectedItem as TechnicianGui;
-            // Requires a selected item. A request is sent only when the chosen mode differs from
-            // the current one.
-            if (tmg.Value != Singleton<PcConfig>.Instance.TechnicianMode)
+            // Nothing is sent without a selected item. A request is sent only when the chosen
+            // mode differs from the current one.
+            if (tmg != null && tmg.Value != Singleton<PcConfig>.Instance.TechnicianMode)
             {
                 Singleton<PcConfig>.Instance.Serial.Send(PcConfigSA.SetTechnicianMode(tmg.Value, 0));
                 // TechnicianMode is not assigned here; the follow-up query asks the unit for its
