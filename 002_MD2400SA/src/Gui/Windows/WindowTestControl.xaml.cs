@@ -40,6 +40,7 @@ namespace MD2400SA.Gui.Windows
 
             mStart = false;
             mWorker = new BackgroundWorker();
+            mWorker.WorkerSupportsCancellation = true;
             mWorker.DoWork += MWorker_DoWork;
             mWorker.RunWorkerCompleted += MWorker_RunWorkerCompleted;
             mValues = new List<DriverLine>();
@@ -56,9 +57,10 @@ namespace MD2400SA.Gui.Windows
             AddFilter();
 
             // Starts a 50 ms polling loop. RunWorkerCompleted restarts the worker after every
-            // pass, so the loop runs for as long as the window exists.
+            // pass, until closing the window cancels it.
             mWorker.RunWorkerAsync();
             Closing += WindowTestControl_Closing;
+            Closed += (s, args) => mWorker.CancelAsync();
         }
 
         protected override void CentralConnected(object sender, bool i)
@@ -169,6 +171,7 @@ namespace MD2400SA.Gui.Windows
         private void MWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             Thread.Sleep(50);
+            e.Cancel = mWorker.CancellationPending;
         }
 
         private void AddFilter()
