@@ -15,6 +15,7 @@ namespace MD2400SA.Gui.Windows
     public partial class WindowUpload : WindowLanguage
     {
         private bool mFinished;
+        private bool mFault;
         private int mPointer;
         private List<SendValue> mSendValues;
         private DoubleAnimation mAnimation;
@@ -56,8 +57,9 @@ namespace MD2400SA.Gui.Windows
                 Singleton<PcConfig>.Instance.Serial.ClearBuffer();
                 Singleton<PcConfig>.Instance.HeartBeat = true;
 
-                // btnOk is enabled only by EnableGui, that is, once the upload has ended.
-                if (btnOk.IsEnabled)
+                // btnOk is enabled only by EnableGui, that is, once the upload has ended; a
+                // failed upload leaves the parameters as they were.
+                if (btnOk.IsEnabled && !mFault)
                 {
                     Singleton<PcConfig>.Instance.Parameters.Dirty = false;
                     Singleton<PcConfig>.Instance.Parameters.LastReceived = DateTime.Now;
@@ -120,6 +122,7 @@ namespace MD2400SA.Gui.Windows
             btnOk.IsEnabled = true;
             // Once finished, closing no longer asks for confirmation.
             mFinished = true;
+            mFault = fault;
         }
 
         private void SendNext(int hop)
