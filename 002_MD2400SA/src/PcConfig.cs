@@ -96,7 +96,7 @@ namespace MD2400SA
         {
             get
             {
-                bool returnValue = true;
+                bool returnValue = false;
                 if (ParametersDownload != null) returnValue = true;
                 if (!string.IsNullOrEmpty(ParameterFile)) returnValue = true;
                 return returnValue;
@@ -382,7 +382,7 @@ namespace MD2400SA
                         document.Pages.Add(pageContent);
                     }
 
-                    printDialog.PrintTicket.PageOrientation = System.Printing.PageOrientation.Landscape;
+                    printDialog.PrintTicket.PageOrientation = System.Printing.PageOrientation.Portrait;
                     printDialog.PrintDocument(document.DocumentPaginator, title);
                 }
             }
