@@ -590,8 +590,6 @@ namespace PC_Config
 			// stored flags override the ones the setter derives.
 			Devicetype = (DeviceType)DevicetypeSerializer.Deserialize(reader);
 
-			reader.ReadEndElement();
-
 			reader.ReadStartElement(str_protocol_used);
 			ProtocolUsed = (Parameters.DeviceProtocol)DeviceProtocolSerializer.Deserialize(reader);
 			reader.ReadEndElement();
