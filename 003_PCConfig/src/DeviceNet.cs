@@ -364,7 +364,7 @@ namespace PC_Config
 
 		#region IEnumerable Members
 
-		public IEnumerator GetEnumerator() => this;
+		public IEnumerator GetEnumerator() => Net.GetEnumerator();
 
 		#endregion
 
