@@ -591,6 +591,8 @@ namespace PC_Config
 				NVMDefaults = new NVMSoteriaDevice();
 			NVMDefaults.MemoryString = (string)stringSer.Deserialize(reader);
 			reader.ReadEndElement();
+			// Consumes the wrapper end element.
+			reader.ReadEndElement();
 		}
 
 		public void WriteXml(XmlWriter writer)
