@@ -619,8 +619,8 @@ namespace PC_Config
 			MD2400SA.ReplyPending = true;
 
 			// Start timer
-			if (!TimeOut.Enabled)
-			    TimeOut.Start();
+			TimeOut.Stop();
+			TimeOut.Start();
 		}
 
 		//Create the timeout timer
