@@ -2575,6 +2575,7 @@ namespace PC_Config
             // the text is parsed straight into the memory bytes. Bytes the text does not cover
             // keep their current values.
             memory_string = (string)serializer.Deserialize(reader);
+            reader.ReadEndElement();
         }
 
         public void WriteXml(XmlWriter writer)
