@@ -799,9 +799,9 @@ namespace PC_Config
 
         return packets;
       }
-      // Joins the packets in the given order and keeps their 3-byte headers. Headers and padding
-      // are skipped only because no case matches them and the fallback length step jumps over
-      // them. Records are assumed to be well formed, and a short buffer throws.
+      // Joins the packets in the given order and drops their 3-byte headers. Padding is skipped
+      // only because no case matches it and the fallback length step jumps over it. Records are
+      // assumed to be well formed, and a short buffer throws.
       set
       {
         var buffer = new List<byte>();
@@ -812,7 +812,7 @@ namespace PC_Config
 
         value.ForEach(b =>
         {
-          buffer.AddRange(b);
+          buffer.AddRange(b.Skip(3));
         });
 
         while (pos < buffer.Count)
@@ -1012,8 +1012,8 @@ namespace PC_Config
           }
           else if (buffer[pos + 1] == 0)
           {
-            // An empty text field is tag, length 0 and a pad byte. Any unknown byte, such as a
-            // packet header or the padding value 10, is also stepped over this way.
+            // An empty text field is tag, length 0 and a pad byte. Any unknown byte, such as the
+            // padding value 10, is also stepped over this way.
             pos += 3; // len(1) + data(1) + inc(1)
           }
           else
