@@ -19,6 +19,7 @@ namespace PC_Config
         private static string str_zone = "Zone";
         private static string str_eventdata = "EventData";
         private static string str_coupled_driver = "CoupledDriverNumber";
+        private static readonly XmlSerializer IntReadSerializer = new XmlSerializer(typeof(int), new Type[] { typeof(string), typeof(object) });
 
         public int Number;
         public bool Used;
@@ -256,7 +257,7 @@ namespace PC_Config
         {
             bool skipelements = false;
 
-            XmlSerializer IntSerializer = new XmlSerializer(typeof(int), new Type[] { typeof(string), typeof(object) });
+            XmlSerializer IntSerializer = IntReadSerializer;
             XmlSerializer BoolSerializer = new XmlSerializer(typeof(bool));
             XmlSerializer SerDictionarySGDSerializer = new XmlSerializer(typeof(SerializableDictionary<MainEventType?, RelaisValue[]>));
             XmlSerializer StringSerializer = new XmlSerializer(typeof(string));
