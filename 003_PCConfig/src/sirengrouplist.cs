@@ -153,11 +153,14 @@ namespace PC_Config
             // zone or number, which is then skipped.
             while (reader.NodeType != XmlNodeType.EndElement)
             {
+                bool deserialized = false;
+
                 //This try..catch should above all make reading a 
                 //malformed xml file possible, skipping malformed sirengroupdriver objects.
                 try
                 {
                     SirenGroupDriver sgd = (SirenGroupDriver)SirenGroupDriverSerializer.Deserialize(reader);
+                    deserialized = true;
 
                     if (sgd != null)
                     {
@@ -174,6 +177,12 @@ namespace PC_Config
                 }
                 catch (Exception)
                 {
+                    if (!deserialized)
+                    {
+                        reader.Skip();
+                    }
+
+                    reader.MoveToContent();
                 }
             }
 

@@ -103,6 +103,26 @@ namespace MD2400SA.Tests
         }
 
         [Fact]
+        public void OldFormatFileWithAnEntryOfAnotherNameInItsSirenGroupsStillOpens()
+        {
+            var old = new PC_Config.Parameters();
+            old.SirenGroups[2, 113].Used = true;
+            var xml = new StringWriter();
+            new XmlSerializer(typeof(PC_Config.Parameters)).Serialize(xml, old);
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, PC_Config.Crypt.Encrypt(xml.ToString().Replace("<SirenGroups>", "<SirenGroups><Remark>spare</Remark>")), Encoding.Unicode);
+            try
+            {
+                PC_Config.Parameters read = null;
+                var open = System.Threading.Tasks.Task.Run(() => FileUtilities.GetXMLObjectFromFile(path, out read));
+
+                Assert.True(open.Wait(10000) && open.Result);
+                Assert.True(read.SirenGroups[2, 113].Used);
+            }
+            finally { File.Delete(path); }
+        }
+
+        [Fact]
         public void SendPagesCarryTheDetectorAsTheDownloadReadsItAndEndWithTheServiceQuestion()
         {
             ParameterSA p = SetWithDetectors();
