@@ -164,11 +164,13 @@ namespace MD2400SA.Gui.UserControls
 			// nothing.
 			if (Data.ControlLine.Module != module_sa.Module || Data.ControlLine.Zone != module_sa.Zone || Data.ControlLine.Address != module_sa.Address)
 			{
-				// The old module, zone and address are kept so they can be restored if Changed
-				// refuses the edit.
+				// The old module, zone, address and values are kept so they can be restored if
+				// Changed refuses the edit.
 				ControlModule prevModule = Data.ControlLine.Module;
 				int prevZone = Data.ControlLine.Zone;
 				int prevAddress = Data.ControlLine.Address;
+				int prevPosition = Data.ControlLine.PositionRelay;
+				var prevValues = Data.ControlLine.RelayValues.ToList();
 				Data.ControlLine.Module = module_sa.Module;
 				Data.ControlLine.Zone = module_sa.Zone;
 				Data.ControlLine.Address = module_sa.Address;
@@ -180,6 +182,9 @@ namespace MD2400SA.Gui.UserControls
 					Data.ControlLine.Module = prevModule;
 					Data.ControlLine.Zone = prevZone;
 					Data.ControlLine.Address = prevAddress;
+					Data.ControlLine.PositionRelay = prevPosition;
+					Data.ControlLine.RelayValues.Clear();
+					Data.ControlLine.RelayValues.AddRange(prevValues);
 				}
 
 				// Both labels are redrawn whether the new module was kept or reverted.
