@@ -277,14 +277,18 @@ namespace MD2400SA.Gui.UserControls
             var ch = cb.IsChecked.GetValueOrDefault();
 
             // The bit is written first and mChanged decides afterwards; on refusal the bit and the
-            // checkbox are both reverted. Resetting IsChecked raises this handler again, which
-            // repeats the check for the reverted value.
+            // checkbox are both reverted. The handler is detached while IsChecked is reset, so it
+            // is not re-entered.
             DriverLine.Flags = DriverLine.Flags.SetBit(fl.Index, ch);
 
             if (!mChanged())
             {
                 DriverLine.Flags = DriverLine.Flags.SetBit(fl.Index, !ch);
+                cb.Checked -= CheckBox_Checked;
+                cb.Unchecked -= CheckBox_Checked;
                 cb.IsChecked = !ch;
+                cb.Checked += CheckBox_Checked;
+                cb.Unchecked += CheckBox_Checked;
             }
         }
 
