@@ -617,7 +617,11 @@ namespace MD2400SA.Gui.UserControls
             // the format lbDetectorsNotLevel_MouseMove puts them in.
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                SetDetectorLevel(e.Data.GetData(DataFormats.FileDrop) as object[]);
+                object[] dropped = e.Data.GetData(DataFormats.FileDrop) as object[];
+                if (dropped != null && dropped.All(o => o is Detector))
+                {
+                    SetDetectorLevel(dropped);
+                }
             }
         }
 
