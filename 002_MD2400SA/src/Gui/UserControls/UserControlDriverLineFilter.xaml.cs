@@ -169,7 +169,7 @@ namespace MD2400SA.Gui.UserControls
         {
             bool retVal = false;
 
-            var z = Singleton<PcConfig>.Instance.Parameters.Zones.FirstOrDefault(zone => zone.Number == detector.Item1);
+            var z = detector == null ? null : Singleton<PcConfig>.Instance.Parameters.Zones.FirstOrDefault(zone => zone.Number == detector.Item1);
 
             if (z != null)
             {
@@ -247,7 +247,7 @@ namespace MD2400SA.Gui.UserControls
         {
             var x = b as Detector;
 
-            return Tuple.Create(x.Zone, x.Address);
+            return x == null ? null : Tuple.Create(x.Zone, x.Address);
         }
 
         private Tuple<int, int> GetValueGroup(object b)
