@@ -482,8 +482,9 @@ namespace MD2400SA.Gui.Windows
                     while (i < fe.Count)
                     {
                         // Elements are packed onto a page while the total height, including top
-                        // and bottom margins, stays below 550. The next element starts a new page.
-                        if (height + fe[i].Height + fe[i].Margin.Top + fe[i].Margin.Bottom < 550)
+                        // and bottom margins, stays below 550. The next element starts a new page;
+                        // one taller than that gets a page to itself.
+                        if (sp.Children.Count == 0 || height + fe[i].Height + fe[i].Margin.Top + fe[i].Margin.Bottom < 550)
                         {
                             height += fe[i].Height + fe[i].Margin.Top + fe[i].Margin.Bottom;
                             sp.Children.Add(fe[i]);

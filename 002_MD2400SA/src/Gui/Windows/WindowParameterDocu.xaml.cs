@@ -94,8 +94,9 @@ namespace MD2400SA.Gui.Windows
                 StackPanel stackPanel = new StackPanel();
                 // An element goes on the page only while the running total of Height plus top and
                 // bottom margin stays below 550. For example, elements of 100 with margins 5 and 5
-                // take 110 each, so four fit (440), since a fifth would reach 550.
-                while (index < parameterGuiPrint.Count && num + parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom < 550.0)
+                // take 110 each, so four fit (440), since a fifth would reach 550. An element
+                // taller than that gets a page to itself.
+                while (index < parameterGuiPrint.Count && (stackPanel.Children.Count == 0 || num + parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom < 550.0))
                 {
                     num += parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom;
                     stackPanel.Children.Add((UIElement) parameterGuiPrint[index++]);
