@@ -257,7 +257,6 @@ namespace PC_Config
         {
             bool skipelements = false;
 
-            XmlSerializer IntSerializer = IntReadSerializer;
             XmlSerializer BoolSerializer = new XmlSerializer(typeof(bool));
             XmlSerializer SerDictionarySGDSerializer = new XmlSerializer(typeof(SerializableDictionary<MainEventType?, RelaisValue[]>));
             XmlSerializer StringSerializer = new XmlSerializer(typeof(string));
@@ -274,7 +273,7 @@ namespace PC_Config
             switch (reader.NodeType)
             {
                 case XmlNodeType.Element:
-                    Number = (int)IntSerializer.Deserialize(reader);
+                    Number = (int)IntReadSerializer.Deserialize(reader);
                     break;
                 case XmlNodeType.Text:
                     Number = int.Parse(reader.ReadContentAsString());
@@ -310,7 +309,7 @@ namespace PC_Config
             switch (reader.NodeType)
             {
                 case XmlNodeType.Element:
-                    Zone = (int)IntSerializer.Deserialize(reader);
+                    Zone = (int)IntReadSerializer.Deserialize(reader);
                     break;
                 case XmlNodeType.Text:
                     Zone = int.Parse(reader.ReadContentAsString());
@@ -368,7 +367,7 @@ namespace PC_Config
                 switch (reader.NodeType)
                 {
                     case XmlNodeType.Element:
-                        CoupledDriverNumber = (int)IntSerializer.Deserialize(reader);
+                        CoupledDriverNumber = (int)IntReadSerializer.Deserialize(reader);
                         break;
                     case XmlNodeType.Text:
                         CoupledDriverNumber = int.Parse(reader.ReadContentAsString());
