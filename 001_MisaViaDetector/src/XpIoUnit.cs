@@ -27,8 +27,8 @@ namespace MisaVia.Detector
       {
         // All three handled cultures return the same text; any LCID besides 1036, 1033 and 1043
         // throws NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             {
@@ -39,7 +39,7 @@ namespace MisaVia.Detector
               return "I/O unit";
             }
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

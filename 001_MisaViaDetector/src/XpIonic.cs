@@ -25,8 +25,8 @@ namespace MisaVia.Detector
       {
         // Name language follows CurrentCulture, not the UI culture: 1036 French, 1033 English,
         // 1043 Dutch. Any other LCID throws NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             {
@@ -37,7 +37,7 @@ namespace MisaVia.Detector
               return "Ionisation detector";
             }
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

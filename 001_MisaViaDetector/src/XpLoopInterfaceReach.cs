@@ -25,15 +25,15 @@ namespace MisaVia.Detector
       {
         // The [REACH] name is identical for 1036, 1033 and 1043; other LCIDs throw
         // NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             return "[REACH] Loop interface module";
           case 1033:
             return "[REACH] Loop interface module";
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

@@ -27,15 +27,15 @@ namespace MisaVia.Detector
       {
         // One English name serves all three cultures; unlisted LCIDs throw
         // NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             return "Loop powered beacon";
           case 1033:
             return "Loop powered beacon";
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

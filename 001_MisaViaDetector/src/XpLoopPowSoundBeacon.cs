@@ -26,15 +26,15 @@ namespace MisaVia.Detector
       get
       {
         // Same name for 1036, 1033 and 1043; any other LCID throws NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             return "Loop powered sounder beacon";
           case 1033:
             return "Loop powered sounder beacon";
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

@@ -25,8 +25,8 @@ namespace MisaVia.Detector
       {
         // Localised call point name; cultures other than 1036, 1033 and 1043 throw
         // NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             {
@@ -37,7 +37,7 @@ namespace MisaVia.Detector
               return "Manual call point";
             }
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

@@ -25,8 +25,8 @@ namespace MisaVia.Detector
       {
         // French, English and Dutch names all carry the [CORE] prefix; other LCIDs throw
         // NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             {
@@ -37,7 +37,7 @@ namespace MisaVia.Detector
               return "[CORE] Manual call point CORE";
             }
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

@@ -27,15 +27,15 @@ namespace MisaVia.Detector
       {
         // One name for every handled culture; any LCID besides 1036, 1033 and 1043 throws
         // NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             return "Multi-tone sounder beacon";
           case 1033:
             return "Multi-tone sounder beacon";
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

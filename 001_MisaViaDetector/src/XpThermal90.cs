@@ -25,15 +25,15 @@ namespace MisaVia.Detector
       {
         // Names hold a degree sign, so keep the source file's encoding; other LCIDs throw
         // NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             return "Thermique 90°";
           case 1033:
             return "Thermical 90°";
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }

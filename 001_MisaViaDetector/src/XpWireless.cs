@@ -24,15 +24,15 @@ namespace MisaVia.Detector
       get
       {
         // One name for all three cultures; other LCIDs throw NotImplementedException.
-        int num = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
-        switch (num)
+        int lCID = System.Threading.Thread.CurrentThread.CurrentCulture.LCID;
+        switch (lCID)
         {
           case 1036:
             return "XPander interface";
           case 1033:
             return "XPander interface";
         }
-        if (num != 1043)
+        if (lCID != 1043)
         {
           throw new System.NotImplementedException();
         }
