@@ -242,7 +242,7 @@ namespace PC_Config
 		{
 			List<byte> data = new List<byte>();
 
-			data.Add(0x0d);
+			data.Add((byte)PARAM_CODE.PARAM_CODE_DETECTOR);
 			data.Add(0x00);//Ignore zone address
 			data.Add(0x00);
 			data.Add((byte)zone);//Zone Number
@@ -313,7 +313,7 @@ namespace PC_Config
 					// Record layout: command 0x10, address LSB and MSB, zone, page number, the
 					// flag split into four 4-bit nibbles, then each data word as LSB and MSB.
 					// Example: flag 0x0123 gives the nibbles 3, 2, 1, 0.
-					l.Add(0x10);
+					l.Add((byte)PARAM_CODE.PARAM_CODE_NVM);
 					l.Add(address.LSByte);
 					l.Add(address.MSByte);
 					l.Add(this.Zone);

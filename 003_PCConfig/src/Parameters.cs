@@ -777,9 +777,9 @@ namespace PC_Config
         {
           packets.Add(new byte[103]);
 
-          // Header bytes: a constant 14, then the 1-based packet number, then the packet count.
-          // The count is a byte, so streams longer than 25500 bytes wrap.
-          packets[i][0] = 14;
+          // Header bytes: the dossier code 14, then the 1-based packet number, then the packet
+          // count. The count is a byte, so streams longer than 25500 bytes wrap.
+          packets[i][0] = (byte)PARAM_CODE.PARAM_CODE_DOSSIER;
           packets[i][1] = (byte)(i + 1);
           packets[i][2] = (byte)(totalLength);
 
