@@ -152,8 +152,7 @@ namespace MD2400SA.Gui.UserControls
                 RoutedEvent = UIElement.MouseWheelEvent,
                 Source = e.Source
             };
-            ScrollViewer scrollViewerData = GetDescendantByType(lbData, typeof(ScrollViewer)) as ScrollViewer;
-            scrollViewerData.RaiseEvent(eventArg);
+            (GetDescendantByType(lbData, typeof(ScrollViewer)) as ScrollViewer).RaiseEvent(eventArg);
         }
 
         private void lbData_MouseMove(object sender, MouseEventArgs e)
