@@ -139,7 +139,7 @@ namespace MD2400SA.Gui.UserControls
             // The selection is matched by ControlValue.Value rather than by position, so the
             // stored value is found even when it is not the list index; no match leaves nothing
             // selected.
-            cbControlGeneral.SelectedItem = cbControlGeneral.Items.Cast<ControlValue>().ToList().Where(v => v.Value == mParameter.GeneralControl).FirstOrDefault();
+            cbControlGeneral.SelectedItem = cbControlGeneral.Items.Cast<ControlValue>().FirstOrDefault(v => v.Value == mParameter.GeneralControl);
         }
 
         #endregion
@@ -200,7 +200,7 @@ namespace MD2400SA.Gui.UserControls
         {
             tbCentralName.Text = mParameter.CentralName;
             tbProjectName.Text = mParameter.ProjectName;
-            cbControlGeneral.SelectedItem = cbControlGeneral.Items.Cast<ControlValue>().ToList().Where(v => v.Value == mParameter.GeneralControl).FirstOrDefault();
+            cbControlGeneral.SelectedItem = cbControlGeneral.Items.Cast<ControlValue>().FirstOrDefault(v => v.Value == mParameter.GeneralControl);
             cbWinterSummer.IsChecked = mParameter.SummerWinter;
             cbAutoResetFaults.IsChecked = mParameter.AutomaticResetFault;
             cbRepeatPanel1.IsChecked = mParameter.RepeatPanel1 == 1;
