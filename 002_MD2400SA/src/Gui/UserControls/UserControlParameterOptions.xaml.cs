@@ -153,9 +153,9 @@ namespace MD2400SA.Gui.UserControls
         {
             // Names are capped at 20 characters and access codes at 4 by the text boxes
             // themselves, before any validation runs.
-            tbCentralName.MaxLength = 20;
+            tbCentralName.MaxLength = Constants.CENTRAL_MAX_LENGTH;
             tbCentralName.TextChanged += TbCentralName_TextChanged;
-            tbProjectName.MaxLength = 20;
+            tbProjectName.MaxLength = Constants.PROJECT_MAX_LENGTH;
             tbProjectName.TextChanged += TbProjectName_TextChanged;
             cbControlGeneral.SelectionChanged += CbControlGeneral_SelectionChanged;
             cbWinterSummer.Checked += CbWinterSummer_Checked;
