@@ -155,7 +155,7 @@ namespace MD2400SA.Gui.UserControls
                     {
                         // A merged type code of 0x7F7F marks the detector ABSENT and leaves its
                         // type unchanged.
-                        if (Utils.MergeNibblesToShort(packet.Body[6], packet.Body[5], packet.Body[4], packet.Body[3]) != (int)0x7F7F)
+                        if (Utils.MergeNibblesToShort(packet.Body[6], packet.Body[5], packet.Body[4], packet.Body[3]) != 0x7F7F)
                         {
                             List<DetectorType> scannedDetector = PcConfig.Instance.GetDetectorType(
                                 Utils.MergeNibblesToShort(packet.Body[6], packet.Body[5], packet.Body[4], packet.Body[3]), false);
