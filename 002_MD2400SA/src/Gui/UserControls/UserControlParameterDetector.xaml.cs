@@ -402,7 +402,7 @@ namespace MD2400SA.Gui.UserControls
 
             // The name is limited to 28 characters. Three digits are enough for the 1 to 127
             // time-out range.
-            tbName.MaxLength = 28;
+            tbName.MaxLength = Constants.DETECTOR_MAX_LENGTH;
             tbName.TextChangedCheck = ChangeNameCheck;
             tbName.CallBack = ChangeNameCallBack;
             tbName.TimerElapsed = ChangeNameDone;
