@@ -135,7 +135,7 @@ namespace MD2400SA.Gui.UserControls
             var packet = new IoPacket(i.Packet);
             // Only a reply with group 0x55, code 1 and first body byte 0x4A counts as an answer to
             // a state change, and only while a state change is pending.
-            if (packet.Group == 0x55 && packet.Code == 1 && packet.Body[0] == 0x4A && mStatusButton != null)
+            if (packet.Group == (byte)IoGroup.PcConfig && packet.Code == 1 && packet.Body[0] == 0x4A && mStatusButton != null)
             {
                 // Tag was set to the number of packets sent by SetStatus, so this cast relies on
                 // mStatusButton and its Tag being set together.

@@ -67,7 +67,7 @@ namespace MD2400SA.Gui.UserControls
             IoPacket packet = new IoPacket(i.Packet);
             // Body[0] is read without a length check, so a matching packet is expected to carry at
             // least one body byte.
-            if (packet.Group == 0x55 && packet.Code == 0x01)
+            if (packet.Group == (byte)IoGroup.PcConfig && packet.Code == 0x01)
             {
                 switch (packet.Body[0])
                 {

@@ -145,7 +145,7 @@ namespace MD2400SA.Gui.UserControls
             // Only this group/code pair is handled as the reply to a detector-type request. Bytes
             // 0 and 1 hold the address, byte 2 the zone, and bytes 3 to 6 the type code as four
             // nibbles.
-            if (packet.Group == 85 && packet.Code == 71)
+            if (packet.Group == (byte)IoGroup.PcConfig && packet.Code == 71)
             {
                 Zone zone = mParameter.Zones.Find(z => z.Number == packet.Body[2]);
                 if (zone != null)

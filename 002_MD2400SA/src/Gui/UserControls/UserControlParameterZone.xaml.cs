@@ -129,7 +129,7 @@ namespace MD2400SA.Gui.UserControls
 
             // Only this group is handled; packets with any other group or code are ignored by this
             // control.
-            if (packet.Group == 0x55)
+            if (packet.Group == (byte)IoGroup.PcConfig)
             {
                 // Each reply with this code advances the progress bar and sends the next queued
                 // request, whether or not a detector was recorded, so only one request is

@@ -155,7 +155,7 @@ namespace MD2400SA.Gui.UserControls
 
             // Only this group and code pair is handled. The body carries the address in bytes 0–1,
             // the zone in byte 2 and the type as four nibbles in bytes 3–6.
-            if (packet.Group == 0x55 && packet.Code == 0x47)
+            if (packet.Group == (byte)Protocol.IoGroup.PcConfig && packet.Code == 0x47)
             {
                 bool res = true;
 
