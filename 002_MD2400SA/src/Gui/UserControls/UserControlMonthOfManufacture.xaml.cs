@@ -46,10 +46,10 @@ namespace MD2400SA.Gui.UserControls
 
         public void AddFilter()
         {
-            UserControlMonthOfManufactureFilter UCTemp = new();
-            UCTemp.FilterChanged += UserControlMonthOfManufactureFilter_FilterChanged;
-            UCTemp.Remove += UserControlMonthOfManufactureFilter_Remove;
-            pnlFilters.Children.Add(UCTemp);
+            UserControlMonthOfManufactureFilter filter = new();
+            filter.FilterChanged += UserControlMonthOfManufactureFilter_FilterChanged;
+            filter.Remove += UserControlMonthOfManufactureFilter_Remove;
+            pnlFilters.Children.Add(filter);
         }
 
         private void UserControlMonthOfManufactureFilter_FilterChanged(object sender)
@@ -70,8 +70,8 @@ namespace MD2400SA.Gui.UserControls
 
         public void RefreshFilter()
         {
-            foreach (UserControlMonthOfManufactureFilter usrTemp in pnlFilters.Children)
-                usrTemp.RefreshFilter();
+            foreach (UserControlMonthOfManufactureFilter filter in pnlFilters.Children)
+                filter.RefreshFilter();
         }
 
         /// <summary>
@@ -87,12 +87,12 @@ namespace MD2400SA.Gui.UserControls
 
             List<Tuple<int, bool>> filters = new();
 
-            foreach (UserControlMonthOfManufactureFilter usrTemp in pnlFilters.Children)
+            foreach (UserControlMonthOfManufactureFilter filter in pnlFilters.Children)
             {
                 // The group count is taken from the last filter in the panel, so all filters are
                 // assumed to report the same FilterSize; groups at or above it are never checked.
-                size = usrTemp.FilterSize;
-                filters.Add(usrTemp.CheckValue(detectorAnalog));
+                size = filter.FilterSize;
+                filters.Add(filter.CheckValue(detectorAnalog));
             }
 
             for (int i = 0; i < size; i++)
