@@ -529,13 +529,13 @@ namespace MD2400SA.Gui.UserControls
                         Singleton<PcConfig>.Instance.GetString("warning"),
                         MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                     {
-                        int temp = cbLevels.SelectedIndex;
+                        int removedIndex = cbLevels.SelectedIndex;
                         mParameter.Levels.Remove(mLevel);
                         LoadLevels();
                         // The same index is kept so the next level is shown; when the last entry
                         // was removed, the previous one is selected instead. With one level left
                         // and then removed, the index becomes -1 and nothing is selected.
-                        cbLevels.SelectedIndex = temp < mParameter.Levels.Count ? temp : temp - 1;
+                        cbLevels.SelectedIndex = removedIndex < mParameter.Levels.Count ? removedIndex : removedIndex - 1;
                         mParameter.Dirty = true;
                     }
                     return;
