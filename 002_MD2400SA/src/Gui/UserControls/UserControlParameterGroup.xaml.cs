@@ -167,7 +167,7 @@ namespace MD2400SA.Gui.UserControls
 
             cbGroups.DisplayMemberPath = "FullName";
             // Names are limited to 20 characters.
-            tbName.MaxLength = 20;
+            tbName.MaxLength = Constants.GROUP_MAX_LENGTH;
             tbName.TextChangedCheck = ChangeNameCheck;
             tbName.CallBack = ChangeNameCallBack;
             tbName.TimerElapsed = ChangeNameDone;

@@ -136,7 +136,7 @@ namespace MD2400SA.Gui.UserControls
             cbLevels.DisplayMemberPath = "FullName";
 
             // Level names are limited to 20 characters.
-            tbName.MaxLength = 20;
+            tbName.MaxLength = Constants.LEVEL_MAX_LENGTH;
             tbName.TextChangedCheck = ChangeNameCheck;
             tbName.CallBack = ChangeNameCallBack;
             tbName.TimerElapsed = ChangeNameDone;

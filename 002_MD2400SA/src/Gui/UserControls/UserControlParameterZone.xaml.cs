@@ -417,7 +417,7 @@ namespace MD2400SA.Gui.UserControls
             this.cbZones.DisplayMemberPath = "FullName";
 
             // Name.
-            this.tbName.MaxLength = 20;
+            this.tbName.MaxLength = Constants.ZONE_MAX_LENGTH;
             // ChangeNameCheck returns false while mLoading, so writing tbName.Text in LoadZone is
             // not taken as an edit.
             this.tbName.TextChangedCheck = ChangeNameCheck;

@@ -25,8 +25,8 @@ namespace MD2400SA.Gui.UserControls
             this.mOptions = new UserControlParameterOptions(mWindow.Parameter);
             this.tbZone1.Text = string.Concat(PcConfig.Instance.GetString("zone"), " ", 1);
             this.tbZone2.Text = string.Concat(PcConfig.Instance.GetString("zone"), " ", 2);
-            this.tbZone1.MaxLength = 20;
-            this.tbZone2.MaxLength = 20;
+            this.tbZone1.MaxLength = Constants.ZONE_MAX_LENGTH;
+            this.tbZone2.MaxLength = Constants.ZONE_MAX_LENGTH;
 
             // Both combo boxes offer every count from 0 to 126 inclusive, so they hold 127 entries
             // each.
