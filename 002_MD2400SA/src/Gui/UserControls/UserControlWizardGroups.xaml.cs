@@ -40,16 +40,16 @@ namespace MD2400SA.Gui.UserControls
 
         public override bool NextCallBack()
         {
-            bool erg = true;
+            bool canContinue = true;
             // Blocks the step while any detector in any zone still has group 0, which counts as no
             // group. Zones without detectors pass.
             if (mWindow.Parameter.Zones.Exists(z => z.Detectors.Exists(d => d.Group == 0)))
             {
-                erg = false;
+                canContinue = false;
                 MessageBox.Show(Singleton<PcConfig>.Instance.GetString("wizard_group_error"),
                     Singleton<PcConfig>.Instance.GetString("error"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
-            return erg;
+            return canContinue;
         }
     }
 }
