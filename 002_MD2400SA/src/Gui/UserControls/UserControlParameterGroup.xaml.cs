@@ -466,12 +466,12 @@ namespace MD2400SA.Gui.UserControls
         private void btnAddSingle_Click(object sender, RoutedEventArgs e)
         {
             // No more than 64 groups may exist.
-            if (mParameter.Groups.Count < 64)
+            if (mParameter.Groups.Count < Constants.MAX_GROUPS)
             {
                 int defaultValue = 0;
                 // This finds the lowest unused number in 1..64. The count check above guarantees
                 // one exists, so defaultValue never stays 0.
-                for (int i = 1; i <= 64; i++)
+                for (int i = 1; i <= Constants.MAX_GROUPS; i++)
                 {
                     if (!mParameter.Groups.Exists(g => g.Number == i))
                     {
@@ -489,17 +489,17 @@ namespace MD2400SA.Gui.UserControls
             }
             else
             {
-                MessageBox.Show($"{string.Format(Singleton<PcConfig>.Instance.GetString("group_max_x_error"), 64)}", $"{Singleton<PcConfig>.Instance.GetString("error")}", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show($"{string.Format(Singleton<PcConfig>.Instance.GetString("group_max_x_error"), Constants.MAX_GROUPS)}", $"{Singleton<PcConfig>.Instance.GetString("error")}", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
-            if (mParameter.Groups.Count < 64)
+            if (mParameter.Groups.Count < Constants.MAX_GROUPS)
             {
                 int def = 0;
                 // This is the lowest unused number, offered as the default start of the range.
-                for (int i = 1; i <= 64; i++)
+                for (int i = 1; i <= Constants.MAX_GROUPS; i++)
                 {
                     if (!mParameter.Groups.Exists(g => g.Number == i))
                     {
@@ -508,15 +508,15 @@ namespace MD2400SA.Gui.UserControls
                     }
                 }
 
-                WindowSelectRange w = new WindowSelectRange("add_groups", 1, 64, def) { WindowStartupLocation = WindowStartupLocation.CenterScreen };
+                WindowSelectRange w = new WindowSelectRange("add_groups", 1, Constants.MAX_GROUPS, def) { WindowStartupLocation = WindowStartupLocation.CenterScreen };
                 if (w.ShowDialog() == true)
                 {
                     // This is the group count the range would produce. Existing numbers inside the
                     // range are counted once. For example, with 60 groups, a range of 3..8 where 3
                     // and 4 exist gives 58 + 6 = 64, which is allowed.
-                    if (mParameter.Groups.Count(g => !w.Values.Contains(g.Number)) + w.Values.Count > 64)
+                    if (mParameter.Groups.Count(g => !w.Values.Contains(g.Number)) + w.Values.Count > Constants.MAX_GROUPS)
                     {
-                        MessageBox.Show($"{string.Format(Singleton<PcConfig>.Instance.GetString("group_max_x_error"), 64)}", $"{Singleton<PcConfig>.Instance.GetString("error")}", MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show($"{string.Format(Singleton<PcConfig>.Instance.GetString("group_max_x_error"), Constants.MAX_GROUPS)}", $"{Singleton<PcConfig>.Instance.GetString("error")}", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
 
@@ -531,7 +531,7 @@ namespace MD2400SA.Gui.UserControls
             }
             else
             {
-                MessageBox.Show($"{string.Format(Singleton<PcConfig>.Instance.GetString("group_max_x_error"), 64)}", $"{Singleton<PcConfig>.Instance.GetString("error")}", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show($"{string.Format(Singleton<PcConfig>.Instance.GetString("group_max_x_error"), Constants.MAX_GROUPS)}", $"{Singleton<PcConfig>.Instance.GetString("error")}", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
         #endregion
