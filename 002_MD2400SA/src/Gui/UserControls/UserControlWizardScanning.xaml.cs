@@ -402,7 +402,7 @@ namespace MD2400SA.Gui.UserControls
                 if (int.TryParse(this.tbStartScan.Text, out start) && int.TryParse(this.tbStopScan.Text, out stop) && this.mScanning.Count == 0)
                 {
                     // Out-of-range bounds show a warning and return, leaving the step idle.
-                    if (start >= 1 && start <= 254 && stop >= 1 && stop <= 254)
+                    if (start >= 1 && start <= Data.ParameterSA.MAX_ADDRESS_SOTERIA && stop >= 1 && stop <= Data.ParameterSA.MAX_ADDRESS_SOTERIA)
                     {
                         Data.Gui.ZoneSelection zoneSelection = this.cbZoneFilter.SelectedItem as Data.Gui.ZoneSelection;
                         if (zoneSelection != null)
@@ -652,7 +652,7 @@ namespace MD2400SA.Gui.UserControls
             int start, stop;
             if (int.TryParse(this.tbStartAdd.Text, out start) && int.TryParse(this.tbStopAdd.Text, out stop))
             {
-                if (start >= 1 && start <= 254 && stop >= 1 && stop <= 254)
+                if (start >= 1 && start <= Data.ParameterSA.MAX_ADDRESS_SOTERIA && stop >= 1 && stop <= Data.ParameterSA.MAX_ADDRESS_SOTERIA)
                 {
                     int zone = (this.cbAddSelection.SelectedItem as Data.Zone).Number;
 
@@ -685,7 +685,7 @@ namespace MD2400SA.Gui.UserControls
             int start, stop;
             if (int.TryParse(this.tbStartAdd.Text, out start) && int.TryParse(this.tbStopAdd.Text, out stop))
             {
-                if (start >= 1 && start <= 254 && stop >= 1 && stop <= 254)
+                if (start >= 1 && start <= Data.ParameterSA.MAX_ADDRESS_SOTERIA && stop >= 1 && stop <= Data.ParameterSA.MAX_ADDRESS_SOTERIA)
                 {
                     Data.Zone zone = this.cbAddSelection.SelectedItem as Data.Zone;
 
