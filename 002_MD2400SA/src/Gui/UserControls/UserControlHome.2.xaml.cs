@@ -501,11 +501,11 @@ namespace MD2400SA.Gui.UserControls
                             // kept. Names are cut to 20 characters.
                             if (csVdata.CentralName != null)
                             {
-                                Singleton<PcConfig>.Instance.Parameters.CentralName = GeneralUtilities.Truncate(csVdata.CentralName, 20);
+                                Singleton<PcConfig>.Instance.Parameters.CentralName = GeneralUtilities.Truncate(csVdata.CentralName, Constants.CENTRAL_MAX_LENGTH);
                             }
                             if (csVdata.ProjectName != null)
                             {
-                                Singleton<PcConfig>.Instance.Parameters.ProjectName = GeneralUtilities.Truncate(csVdata.ProjectName, 20);
+                                Singleton<PcConfig>.Instance.Parameters.ProjectName = GeneralUtilities.Truncate(csVdata.ProjectName, Constants.PROJECT_MAX_LENGTH);
                             }
 
                             // Relay names are stored as module values at zone 0, address 1, keyed
@@ -534,7 +534,7 @@ namespace MD2400SA.Gui.UserControls
                                 {
                                     if (!lvl.Reserved)
                                     {
-                                        lvl.Name = GeneralUtilities.Truncate(level.Name, 20);
+                                        lvl.Name = GeneralUtilities.Truncate(level.Name, Constants.LEVEL_MAX_LENGTH);
                                         levelsCount++;
                                     }
                                 }
@@ -542,7 +542,7 @@ namespace MD2400SA.Gui.UserControls
                                 {
                                     Singleton<PcConfig>.Instance.Parameters.Levels.Add(new Level(level.Number)
                                     {
-                                        Name = GeneralUtilities.Truncate(level.Name, 20)
+                                        Name = GeneralUtilities.Truncate(level.Name, Constants.LEVEL_MAX_LENGTH)
                                     });
                                     Singleton<PcConfig>.Instance.Parameters.Levels.Sort((x, y) => x.Number.CompareTo(y.Number));
                                     levelsCount++;
@@ -557,11 +557,11 @@ namespace MD2400SA.Gui.UserControls
                                 Group grp = Singleton<PcConfig>.Instance.Parameters.Groups.FirstOrDefault(gr => gr.Number == group.Number);
                                 if (grp != null)
                                 {
-                                    grp.Name = GeneralUtilities.Truncate(group.Name, 20);
+                                    grp.Name = GeneralUtilities.Truncate(group.Name, Constants.GROUP_MAX_LENGTH);
                                 }
                                 else
                                 {
-                                    Singleton<PcConfig>.Instance.Parameters.Groups.Add(new Group(group.Number) { Name = GeneralUtilities.Truncate(group.Name, 20) });
+                                    Singleton<PcConfig>.Instance.Parameters.Groups.Add(new Group(group.Number) { Name = GeneralUtilities.Truncate(group.Name, Constants.GROUP_MAX_LENGTH) });
                                     Singleton<PcConfig>.Instance.Parameters.Groups.Sort((x, y) => x.Number.CompareTo(y.Number));
                                 }
                             }
@@ -573,7 +573,7 @@ namespace MD2400SA.Gui.UserControls
                                 Zone zne = Singleton<PcConfig>.Instance.Parameters.Zones.FirstOrDefault(z => z.Number == zone.Number);
                                 if (zne != null)
                                 {
-                                    zne.Name = GeneralUtilities.Truncate(zone.Name, 20);
+                                    zne.Name = GeneralUtilities.Truncate(zone.Name, Constants.ZONE_MAX_LENGTH);
                                     zonesCount++;
                                 }
                             }
@@ -604,7 +604,7 @@ namespace MD2400SA.Gui.UserControls
                                     {
                                         // Detector names are cut to 28 characters, not the 20 used
                                         // for the other names.
-                                        det.Name = GeneralUtilities.Truncate(detector.Name, 28);
+                                        det.Name = GeneralUtilities.Truncate(detector.Name, Constants.DETECTOR_MAX_LENGTH);
                                         changedDetectors.Add(Tuple.Create(det, detector.Group));
                                         detectorsCount++;
                                     }
@@ -617,7 +617,7 @@ namespace MD2400SA.Gui.UserControls
                                         // pass stay changed.
                                         newDetectors[detector.Zone - 1].Add(new Detector(detector.Detector, detector.Zone)
                                         {
-                                            Name = GeneralUtilities.Truncate(detector.Name, 28),
+                                            Name = GeneralUtilities.Truncate(detector.Name, Constants.DETECTOR_MAX_LENGTH),
                                             Group = detector.Group
                                         });
                                         detectorsCount++;
