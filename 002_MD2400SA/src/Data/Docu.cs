@@ -89,7 +89,7 @@ namespace MD2400SA.Data
 
             while (index < data.Count)
             {
-                bool flag = false;
+                bool isInstallerFax = false;
 
                 switch ((DocuMarker)data[index])
                 {
@@ -126,7 +126,7 @@ namespace MD2400SA.Data
                         Installer.Phone = Utils.GetStringFromByteListSA(data.GetRange(index + 2, data[index + 1]));
                         break;
                     case DocuMarker.INSTALLER_FAX:
-                        flag = true;
+                        isInstallerFax = true;
                         break;
                     case DocuMarker.INSTALLER_MAIL:
                         Installer.Email = Utils.GetStringFromByteListSA(data.GetRange(index + 2, data[index + 1]));
@@ -247,7 +247,7 @@ namespace MD2400SA.Data
                         }
                         break;
                     case DocuMarker.INSTALLER_FAX:
-                        if (flag)
+                        if (isInstallerFax)
                         {
                             if (data[index + 1] == 0)
                             {
