@@ -86,11 +86,11 @@ namespace MD2400SA.Data
                         break;
                     case ControlModule.RELAIS_RELAIS:
                         PositionRelay = 0x0001;
-                        RelayValues[0] = 0x06;
+                        RelayValues[0] = (byte)ControlModuleValue.Continuo;
                         break;
                     case ControlModule.RELAIS_POSITION:
                         PositionRelay = 0x0001;
-                        RelayValues[0] = 0x06;
+                        RelayValues[0] = (byte)ControlModuleValue.Continuo;
                         break;
                 }
             }
