@@ -431,7 +431,7 @@ namespace MD2400SA.Gui
                                 case ControlModule.DinRail24V:
                                     // On DIN-rail modules only the first relay value matters: 5
                                     // shows "pulse", and any other value shows "continuous".
-                                    TextBlock tbAction = new TextBlock { Text = Singleton<PcConfig>.Instance.GetString(drv.RelayValues[0] == 5 ? "pulse" : "continuous"), VerticalAlignment = VerticalAlignment.Center };
+                                    TextBlock tbAction = new TextBlock { Text = Singleton<PcConfig>.Instance.GetString(drv.RelayValues[0] == (byte)ControlModuleValue.Pulso ? "pulse" : "continuous"), VerticalAlignment = VerticalAlignment.Center };
                                     info.Children.Add(tbAction);
                                     break;
                             }
@@ -1002,7 +1002,7 @@ namespace MD2400SA.Gui
                                         break;
                                     case ControlModule.DinRail230V:
                                     case ControlModule.DinRail24V:
-                                        TextBlock tbAction = new TextBlock { Text = Singleton<PcConfig>.Instance.GetString(drv.RelayValues[0] == 5 ? "pulse" : "continuous"), VerticalAlignment = VerticalAlignment.Center };
+                                        TextBlock tbAction = new TextBlock { Text = Singleton<PcConfig>.Instance.GetString(drv.RelayValues[0] == (byte)ControlModuleValue.Pulso ? "pulse" : "continuous"), VerticalAlignment = VerticalAlignment.Center };
                                         info.Children.Add(tbAction);
                                         break;
                                 }
@@ -1132,7 +1132,7 @@ namespace MD2400SA.Gui
                                     break;
                                 case ControlModule.DinRail230V:
                                 case ControlModule.DinRail24V:
-                                    TextBlock tbAction = new TextBlock { Text = Singleton<PcConfig>.Instance.GetString(drv.RelayValues[0] == 5 ? "pulse" : "continuous"), VerticalAlignment = VerticalAlignment.Center };
+                                    TextBlock tbAction = new TextBlock { Text = Singleton<PcConfig>.Instance.GetString(drv.RelayValues[0] == (byte)ControlModuleValue.Pulso ? "pulse" : "continuous"), VerticalAlignment = VerticalAlignment.Center };
                                     info.Children.Add(tbAction);
                                     break;
                             }
