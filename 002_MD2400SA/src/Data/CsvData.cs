@@ -59,7 +59,7 @@ namespace MD2400SA.Data
             }
             foreach (CsvNumberName group in Groups)
             {
-                CheckNumber(result, "group", group.Number.ToString(), group.Number, 64);
+                CheckNumber(result, "group", group.Number.ToString(), group.Number, Constants.MAX_GROUPS);
                 CheckName(result, "group", group.Number.ToString(), group.Name, MAX_NAME, false);
             }
             foreach (CsvNumberName zone in Zones)
@@ -70,14 +70,14 @@ namespace MD2400SA.Data
             foreach (CsvDetector detector in Detectors)
             {
                 string id = string.Format("{0}.{1}", detector.Zone, detector.Detector);
-                if ((detector.Zone < 1) || (detector.Zone > 2) || (detector.Detector < 1) || (detector.Detector > 254))
+                if ((detector.Zone < 1) || (detector.Zone > 2) || (detector.Detector < 1) || (detector.Detector > ParameterSA.MAX_ADDRESS_SOTERIA))
                 {
                     result.Add(new CsvErrorWarning(Message("detector", id, GetString("invalid_value"))));
                 }
                 // Group 0 is none: the export writes it for an ungrouped detector and the import keeps it.
-                if ((detector.Group < 0) || (detector.Group > 64))
+                if ((detector.Group < 0) || (detector.Group > Constants.MAX_GROUPS))
                 {
-                    result.Add(new CsvErrorWarning(Message("detector", id, string.Format(GetString("max_number_group_x"), 64))));
+                    result.Add(new CsvErrorWarning(Message("detector", id, string.Format(GetString("max_number_group_x"), Constants.MAX_GROUPS))));
                 }
                 // Detectors start without a name, so an empty name is exported and read back.
                 CheckName(result, "detector", id, detector.Name, MAX_DETECTOR_NAME, true);
