@@ -372,7 +372,7 @@ namespace MD2400SA
                         printPage.Height = pageSize.Height;
                         printPage.Title = title;
                         printPage.Number = i;
-                        printPage.ContentHeight = 880;
+                        printPage.ContentHeight = Constants.PRINT_HEIGHT;
                         printPage.SetContent(body[i - 1]);
 
                         page.Children.Add(printPage);
@@ -420,7 +420,7 @@ namespace MD2400SA
                         printPage.Height = pageSize.Height;
                         printPage.Title = title;
                         printPage.Number = i;
-                        printPage.ContentHeight = 550;
+                        printPage.ContentHeight = Constants.PRINT_HEIGHT_LANDSCAPE;
                         printPage.SetContent(body[i - 1]);
 
                         page.Children.Add(printPage);
