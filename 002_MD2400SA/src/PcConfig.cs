@@ -717,9 +717,9 @@ namespace MD2400SA
         protected override void Initialise()
         {
             ConfigLanguages = new List<ConfigLanguage>();
-            ConfigLanguages.Add(new ConfigLanguage(1043, "Nederlands", "be"));
-            ConfigLanguages.Add(new ConfigLanguage(1036, "Français", "fr"));
-            ConfigLanguages.Add(new ConfigLanguage(1033, "English", "en"));
+            ConfigLanguages.Add(new ConfigLanguage((int)LanguagePcConfig.Dutch, "Nederlands", "be"));
+            ConfigLanguages.Add(new ConfigLanguage((int)LanguagePcConfig.French, "Français", "fr"));
+            ConfigLanguages.Add(new ConfigLanguage((int)LanguagePcConfig.English, "English", "en"));
 
             // Asks once, on first start, when no language is stored. The dialog result must equal
             // a Name in ConfigLanguages for the lookup below to find it.
