@@ -445,7 +445,7 @@ namespace MD2400SA.Gui.Windows
             // Export does nothing until a scan has stored at least one value.
             if (Singleton<PcConfig>.Instance.Parameters.DriftValues.Count > 0)
             {
-                PrintParameters stile = new PrintParameters(null);
+                PrintParameters printParameters = new PrintParameters(null);
                 List<FrameworkElement> display = new List<FrameworkElement>();
 
                 Int32 option = 0;
@@ -453,14 +453,14 @@ namespace MD2400SA.Gui.Windows
                 // Bit 4 of the option is the only bit set for the parameter print.
                 option = Utils.SetBit(option, 4, true);
 
-                List<FrameworkElement> visual = stile.GetParameterGuiPrint(Singleton<PcConfig>.Instance.Parameters, null, option);
+                List<FrameworkElement> visual = printParameters.GetParameterGuiPrint(Singleton<PcConfig>.Instance.Parameters, null, option);
 
-                Boolean soglia = false;
+                Boolean allPlaced = false;
 
                 Int32 c = 0;
                 Double totalHeight = 0;
 
-                while (!soglia)
+                while (!allPlaced)
                 {
                     StackPanel panel = new StackPanel();
                     while (c < visual.Count)
@@ -476,7 +476,7 @@ namespace MD2400SA.Gui.Windows
 
                     totalHeight = 0;
                     if (c == visual.Count)
-                        soglia = true;
+                        allPlaced = true;
                     display.Add(panel);
                 }
 
