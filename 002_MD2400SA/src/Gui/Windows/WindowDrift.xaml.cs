@@ -451,7 +451,7 @@ namespace MD2400SA.Gui.Windows
                 Int32 option = 0;
 
                 // Bit 4 of the option is the only bit set for the parameter print.
-                option = Utils.SetBit(option, 4, true);
+                option = Utils.SetBit(option, (int)PrintFlag.DRIFT_VALUE, true);
 
                 List<FrameworkElement> visual = printParameters.GetParameterGuiPrint(Singleton<PcConfig>.Instance.Parameters, null, option);
 
@@ -467,7 +467,7 @@ namespace MD2400SA.Gui.Windows
                     {
                         // The print items are split into pages whose content is under 550 units
                         // high. An item taller than that on its own gets a page to itself.
-                        if ((panel.Children.Count > 0) && !(totalHeight + visual[c].Height + visual[c].Margin.Top + visual[c].Margin.Bottom < 550))
+                        if ((panel.Children.Count > 0) && !(totalHeight + visual[c].Height + visual[c].Margin.Top + visual[c].Margin.Bottom < Constants.PRINT_HEIGHT_LANDSCAPE))
                             break;
 
                         totalHeight += visual[c].Height + visual[c].Margin.Top + visual[c].Margin.Bottom;
