@@ -86,26 +86,26 @@ namespace MD2400SA.Gui.Windows
             // A fresh set is built instead of reusing pnlContent's children, because those already
             // have a visual parent and could not be added to the page panels.
             List<FrameworkElement> parameterGuiPrint = this.mPrint.GetParameterGuiPrint(this.mParameter, null, this.mFilter);
-            bool flag = false;
+            bool lastPage = false;
             int index = 0;
-            double num = 0.0;
-            while (!flag)
+            double pageHeight = 0.0;
+            while (!lastPage)
             {
                 StackPanel stackPanel = new StackPanel();
                 // An element goes on the page only while the running total of Height plus top and
                 // bottom margin stays below 550. For example, elements of 100 with margins 5 and 5
                 // take 110 each, so four fit (440), since a fifth would reach 550. An element
                 // taller than that gets a page to itself.
-                while (index < parameterGuiPrint.Count && (stackPanel.Children.Count == 0 || num + parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom < 550.0))
+                while (index < parameterGuiPrint.Count && (stackPanel.Children.Count == 0 || pageHeight + parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom < 550.0))
                 {
-                    num += parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom;
+                    pageHeight += parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom;
                     stackPanel.Children.Add((UIElement) parameterGuiPrint[index++]);
                 }
                 // The height total restarts for each page.
-                num = 0.0;
+                pageHeight = 0.0;
                 // With no elements, one empty page is still added before the loop ends.
                 if (index == parameterGuiPrint.Count)
-                    flag = true;
+                    lastPage = true;
                 docu.Add((FrameworkElement) stackPanel);
             }
             Singleton<PcConfig>.Instance.PrintDocumentLandscape(Singleton<PcConfig>.Instance.GetString("parameter_docu"), docu);
