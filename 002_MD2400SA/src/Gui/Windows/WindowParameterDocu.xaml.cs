@@ -20,9 +20,9 @@ namespace MD2400SA.Gui.Windows
             this.mParameter = parameter;
             // All bits start set so every section is shown, matching the checkboxes, which all
             // start checked.
-            this.mFilter = (int) ushort.MaxValue;
-            this.AddFilterValue(string.Format("{0} 1", (object) Singleton<PcConfig>.Instance.GetString("zone")), 0);
-            this.AddFilterValue(string.Format("{0} 2", (object) Singleton<PcConfig>.Instance.GetString("zone")), 1);
+            this.mFilter = ushort.MaxValue;
+            this.AddFilterValue(string.Format("{0} 1", Singleton<PcConfig>.Instance.GetString("zone")), 0);
+            this.AddFilterValue(string.Format("{0} 2", Singleton<PcConfig>.Instance.GetString("zone")), 1);
             this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("detector_type"), 2);
             this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("analog_values"), 3);
             this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("drift"), 4);
@@ -41,9 +41,9 @@ namespace MD2400SA.Gui.Windows
         protected override void LanguageChanged(object sender)
         {
             this.Title = Singleton<PcConfig>.Instance.GetString("parameter_docu");
-            this.btnPrint.Content = (object) Singleton<PcConfig>.Instance.GetString("print");
-            this.lblFilter.Content = (object) Singleton<PcConfig>.Instance.GetString("filter");
-            this.lblParameterDocu.Content = (object) Singleton<PcConfig>.Instance.GetString("parameter_docu");
+            this.btnPrint.Content = Singleton<PcConfig>.Instance.GetString("print");
+            this.lblFilter.Content = Singleton<PcConfig>.Instance.GetString("filter");
+            this.lblParameterDocu.Content = Singleton<PcConfig>.Instance.GetString("parameter_docu");
         }
 
         /// <summary>
@@ -53,14 +53,14 @@ namespace MD2400SA.Gui.Windows
         private void AddFilterValue(string name, int index)
         {
             CheckBox checkBox = new CheckBox();
-            checkBox.Content = (object) name;
-            checkBox.Tag = (object) index;
+            checkBox.Content = name;
+            checkBox.Tag = index;
             checkBox.Width = 150.0;
             checkBox.Margin = new Thickness(0.0, 0.0, 0.0, 10.0);
-            checkBox.IsChecked = new bool?(true);
+            checkBox.IsChecked = true;
             checkBox.Checked += new RoutedEventHandler(this.CheckBox_CheckedChanged);
             checkBox.Unchecked += new RoutedEventHandler(this.CheckBox_CheckedChanged);
-            this.pnlFilter.Children.Add((UIElement) checkBox);
+            this.pnlFilter.Children.Add(checkBox);
         }
 
         private void FillParameters()
@@ -69,7 +69,7 @@ namespace MD2400SA.Gui.Windows
             // The on-screen list is rebuilt from scratch with pnlContent as container; printing
             // builds its own set with null.
             foreach (FrameworkElement frameworkElement in this.mPrint.GetParameterGuiPrint(this.mParameter, this.pnlContent, this.mFilter))
-                this.pnlContent.Children.Add((UIElement) frameworkElement);
+                this.pnlContent.Children.Add(frameworkElement);
         }
 
         private void CheckBox_CheckedChanged(object sender, RoutedEventArgs e)
@@ -99,14 +99,14 @@ namespace MD2400SA.Gui.Windows
                 while (index < parameterGuiPrint.Count && (stackPanel.Children.Count == 0 || pageHeight + parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom < 550.0))
                 {
                     pageHeight += parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom;
-                    stackPanel.Children.Add((UIElement) parameterGuiPrint[index++]);
+                    stackPanel.Children.Add(parameterGuiPrint[index++]);
                 }
                 // The height total restarts for each page.
                 pageHeight = 0.0;
                 // With no elements, one empty page is still added before the loop ends.
                 if (index == parameterGuiPrint.Count)
                     lastPage = true;
-                docu.Add((FrameworkElement) stackPanel);
+                docu.Add(stackPanel);
             }
             Singleton<PcConfig>.Instance.PrintDocumentLandscape(Singleton<PcConfig>.Instance.GetString("parameter_docu"), docu);
         }
