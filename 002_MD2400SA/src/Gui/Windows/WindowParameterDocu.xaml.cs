@@ -21,20 +21,20 @@ namespace MD2400SA.Gui.Windows
             // All bits start set so every section is shown, matching the checkboxes, which all
             // start checked.
             this.mFilter = ushort.MaxValue;
-            this.AddFilterValue(string.Format("{0} 1", Singleton<PcConfig>.Instance.GetString("zone")), 0);
-            this.AddFilterValue(string.Format("{0} 2", Singleton<PcConfig>.Instance.GetString("zone")), 1);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("detector_type"), 2);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("analog_values"), 3);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("drift"), 4);
+            this.AddFilterValue(string.Format("{0} 1", Singleton<PcConfig>.Instance.GetString("zone")), (int)PrintFlag.ZONE_1);
+            this.AddFilterValue(string.Format("{0} 2", Singleton<PcConfig>.Instance.GetString("zone")), (int)PrintFlag.ZONE_2);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("detector_type"), (int)PrintFlag.DETECTOR_TYPES);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("analog_values"), (int)PrintFlag.ANALOG_VALUE);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("drift"), (int)PrintFlag.DRIFT_VALUE);
             // Checkbox order on screen is not bit order. Each checkbox carries its own bit in Tag,
             // so bit 11 can sit here between drift and group.
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("month_of_manufacture"), 11);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("group"), 5);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("level"), 6);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("fire_scenario"), 7);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("control"), 8);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("options"), 9);
-            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("docu"), 10);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("month_of_manufacture"), (int)PrintFlag.MONTH_OF_MANUFACTURE);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("group"), (int)PrintFlag.GROUPS);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("level"), (int)PrintFlag.LEVELS);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("fire_scenario"), (int)PrintFlag.FIRE_SCENARIO);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("control"), (int)PrintFlag.CONTROL);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("options"), (int)PrintFlag.GENERAL);
+            this.AddFilterValue(Singleton<PcConfig>.Instance.GetString("docu"), (int)PrintFlag.DOCU);
             this.FillParameters();
         }
 
@@ -96,7 +96,7 @@ namespace MD2400SA.Gui.Windows
                 // bottom margin stays below 550. For example, elements of 100 with margins 5 and 5
                 // take 110 each, so four fit (440), since a fifth would reach 550. An element
                 // taller than that gets a page to itself.
-                while (index < parameterGuiPrint.Count && (stackPanel.Children.Count == 0 || pageHeight + parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom < 550.0))
+                while (index < parameterGuiPrint.Count && (stackPanel.Children.Count == 0 || pageHeight + parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom < Constants.PRINT_HEIGHT_LANDSCAPE))
                 {
                     pageHeight += parameterGuiPrint[index].Height + parameterGuiPrint[index].Margin.Top + parameterGuiPrint[index].Margin.Bottom;
                     stackPanel.Children.Add(parameterGuiPrint[index++]);
