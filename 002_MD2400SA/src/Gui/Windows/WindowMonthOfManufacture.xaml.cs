@@ -147,7 +147,7 @@ namespace MD2400SA.Gui.Windows
                                 int monthOfManufactureData = packet.Body[5];
                                 // Bit 0 of Body[6] is copied into bit 7 of the value. For example,
                                 // Body[5] = 0x15 with Body[6] = 0x01 gives 0x95.
-                                monthOfManufactureData = Utils.SetBit(monthOfManufactureData, 7, Utils.CheckBit((int)packet.Body[6], 0));
+                                monthOfManufactureData = Utils.SetBit(monthOfManufactureData, 7, Utils.CheckBit(packet.Body[6], 0));
                                 // Body[3..4] echo the location that was asked for. 0x00,0x01 and
                                 // 0x00,0x07 match the two requests queued per detector in
                                 // ToggleScanning.
@@ -392,8 +392,8 @@ namespace MD2400SA.Gui.Windows
                         // Two requests are queued per detector, for locations 0/1 and 0/7, so the
                         // progress maximum is twice the number of detectors. For example, 10
                         // detectors give a maximum of 20.
-                        mScanning.Enqueue(new AskNvmData(i.Item1, i.Item2, PcConfigSA.AskDeviceNvmData(i.Item2, i.Item1, (byte)0, (byte)1), CheckSoteria, SetAskMonthOfManufacture));
-                        mScanning.Enqueue(new AskNvmData(i.Item1, i.Item2, PcConfigSA.AskDeviceNvmData(i.Item2, i.Item1, (byte)0, (byte)7), CheckSoteria, SetAskMonthOfManufacture));
+                        mScanning.Enqueue(new AskNvmData(i.Item1, i.Item2, PcConfigSA.AskDeviceNvmData(i.Item2, i.Item1, 0, 1), CheckSoteria, SetAskMonthOfManufacture));
+                        mScanning.Enqueue(new AskNvmData(i.Item1, i.Item2, PcConfigSA.AskDeviceNvmData(i.Item2, i.Item1, 0, 7), CheckSoteria, SetAskMonthOfManufacture));
                     }
                     pbScanning.Value = 0;
                     pbScanning.Maximum = mScanning.Count;
