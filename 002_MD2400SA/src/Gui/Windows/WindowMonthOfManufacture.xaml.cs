@@ -43,7 +43,7 @@ namespace MD2400SA.Gui.Windows
             mField.AddFilter();
             // Panels reporting version 1.4 accept addresses 1 to 126, all others 1 to 254. Every
             // range check and the full range used for "all" zones are bounded by this value.
-            mStopMax = PcConfig.Instance.ConnectedVersion == 1.4 ? 126 : 254;
+            mStopMax = PcConfig.Instance.ConnectedVersion == 1.4 ? ParameterSA.MAX_ADDRESS : ParameterSA.MAX_ADDRESS_SOTERIA;
             cbZoneFilter.ItemsSource = mZoneSelections;
             cbZoneFilter.DisplayMemberPath = nameof(ZoneSelection.Name);
             // The window stays disabled until the panel answers this request (group 85, code 84)
@@ -471,7 +471,7 @@ namespace MD2400SA.Gui.Windows
                 int mask = 0;
                 // Only bit 11 is set in the mask (value 2048). That is the selection passed to
                 // GetParameterGuiPrint.
-                mask = Utils.SetBit(mask, 11, true);
+                mask = Utils.SetBit(mask, (int)PrintFlag.MONTH_OF_MANUFACTURE, true);
                 List<FrameworkElement> fe = p.GetParameterGuiPrint(PcConfig.Instance.Parameters, null, mask);
                 bool finished = false;
                 int i = 0;
@@ -484,7 +484,7 @@ namespace MD2400SA.Gui.Windows
                         // Elements are packed onto a page while the total height, including top
                         // and bottom margins, stays below 550. The next element starts a new page;
                         // one taller than that gets a page to itself.
-                        if (sp.Children.Count == 0 || height + fe[i].Height + fe[i].Margin.Top + fe[i].Margin.Bottom < 550)
+                        if (sp.Children.Count == 0 || height + fe[i].Height + fe[i].Margin.Top + fe[i].Margin.Bottom < Constants.PRINT_HEIGHT_LANDSCAPE)
                         {
                             height += fe[i].Height + fe[i].Margin.Top + fe[i].Margin.Bottom;
                             sp.Children.Add(fe[i]);
