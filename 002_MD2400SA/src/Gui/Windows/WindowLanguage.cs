@@ -84,7 +84,7 @@ namespace MD2400SA.Gui.Windows
         /// </summary>
         private void WindowLanguage_Initialized(object sender, EventArgs e)
         {
-            var aiki = true;
+            var useSharedScale = true;
 
             if (!mMain)
             {
@@ -98,19 +98,19 @@ namespace MD2400SA.Gui.Windows
                 // 1100/1000 = 1.1.
                 if (canvas_w * Singleton<PcConfig>.Instance.ScalingFactor > sw.Width || canvas_h * Singleton<PcConfig>.Instance.ScalingFactor > sw.Height)
                 {
-                    aiki = false;
+                    useSharedScale = false;
                     MinWidth = sw.Width;
                     MinHeight = sw.Height;
                     MaxWidth = sw.Width;
                     MaxHeight = sw.Height;
 
-                    // These are per-axis ratios (width, then height) despite the names. Taking the
+                    // These are per-axis ratios (width, then height). Taking the
                     // smaller keeps the aspect ratio so both axes fit.
-                    var row = sw.Width / canvas_w;
-                    var col = sw.Height / canvas_h;
-                    var rat = Math.Min(row, col);
+                    var ratioWidth = sw.Width / canvas_w;
+                    var ratioHeight = sw.Height / canvas_h;
+                    var scale = Math.Min(ratioWidth, ratioHeight);
                     (Content as FrameworkElement).LayoutTransform
-                        = new ScaleTransform(rat, rat);
+                        = new ScaleTransform(scale, scale);
                     // Size is pinned to the work area, so only minimizing is allowed.
                     ResizeMode = ResizeMode.CanMinimize;
                 }
@@ -121,9 +121,9 @@ namespace MD2400SA.Gui.Windows
                 }
             }
 
-            // aiki stays true unless the fit scaling above was applied. Main windows always get
+            // useSharedScale stays true unless the fit scaling above was applied. Main windows always get
             // the shared transform.
-            if (aiki)
+            if (useSharedScale)
             {
                 (Content as FrameworkElement).LayoutTransform = Constants.ScaleTransform;
                 if (mResize)
