@@ -59,10 +59,10 @@ namespace MD2400SA.Gui.Windows
         {
             // One validation result drives the border template, the fault icon and the apply
             // button, so Apply is blocked while the name is invalid.
-            bool flag = ValidationUtilities.ValidateTextEmpty(this.tbName.Text);
-            this.tbName.Template = this.FindResource(flag ? (object) "TextBoxTemplate" : (object) "TextBoxTemplateError") as ControlTemplate;
-            this.imgName.Visibility = flag ? Visibility.Hidden : Visibility.Visible;
-            this.btnApply.IsEnabled = flag;
+            bool valid = ValidationUtilities.ValidateTextEmpty(this.tbName.Text);
+            this.tbName.Template = this.FindResource(valid ? (object) "TextBoxTemplate" : (object) "TextBoxTemplateError") as ControlTemplate;
+            this.imgName.Visibility = valid ? Visibility.Hidden : Visibility.Visible;
+            this.btnApply.IsEnabled = valid;
         }
 
         private void btnApply_Click(object sender, RoutedEventArgs e)

@@ -39,10 +39,10 @@ namespace MD2400SA.Gui.Windows
 
         private void tbName_TextChanged(object sender, TextChangedEventArgs e)
         {
-            bool flag = this.mValidation.Invoke(this.tbName.Text);
-            this.tbName.Template = this.FindResource(flag ? (object) "TextBoxTemplate" : (object) "TextBoxTemplateError") as ControlTemplate;
-            this.imgName.Visibility = flag ? Visibility.Hidden : Visibility.Visible;
-            this.btnApply.IsEnabled = flag;
+            bool valid = this.mValidation.Invoke(this.tbName.Text);
+            this.tbName.Template = this.FindResource(valid ? (object) "TextBoxTemplate" : (object) "TextBoxTemplateError") as ControlTemplate;
+            this.imgName.Visibility = valid ? Visibility.Hidden : Visibility.Visible;
+            this.btnApply.IsEnabled = valid;
         }
 
         private void btnApply_Click(object sender, RoutedEventArgs e)
