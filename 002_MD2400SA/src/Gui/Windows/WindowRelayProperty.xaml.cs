@@ -37,7 +37,7 @@ namespace MD2400SA.Gui.Windows
             ModuleValue moduleValue = parameter.Docu.GetModuleValue(driver.Zone, driver.Address, relay);
             // If no module value exists, the name starts empty and fail-safe starts off.
             this.tbName.Text = moduleValue == null ? string.Empty : moduleValue.Name;
-            this.cbFailSafe.IsChecked = new bool?(moduleValue != null && moduleValue.FailSafe);
+            this.cbFailSafe.IsChecked = moduleValue != null && moduleValue.FailSafe;
             // For relay 4 the fail-safe box shows the loaded value but cannot be changed.
             if (relay != 4)
                 return;
@@ -46,13 +46,13 @@ namespace MD2400SA.Gui.Windows
 
         protected override void LanguageChanged(object sender)
         {
-            this.Title = string.Format(Singleton<PcConfig>.Instance.GetString("relay_x"), (object) this.mRelay);
-            this.lblName.Content = (object) Singleton<PcConfig>.Instance.GetString("name");
-            this.lblFailSafe.Content = (object) Singleton<PcConfig>.Instance.GetString("failsafe");
-            this.btnApply.Content = (object) Singleton<PcConfig>.Instance.GetString("apply");
-            this.ttName.Content = (object) Singleton<PcConfig>.Instance.GetString("relay_name_tt");
-            this.ttNameFault.Content = (object) Singleton<PcConfig>.Instance.GetString("invalid_value");
-            this.ttFailSafe.Content = (object) Singleton<PcConfig>.Instance.GetString("failsafe_tt");
+            this.Title = string.Format(Singleton<PcConfig>.Instance.GetString("relay_x"), this.mRelay);
+            this.lblName.Content = Singleton<PcConfig>.Instance.GetString("name");
+            this.lblFailSafe.Content = Singleton<PcConfig>.Instance.GetString("failsafe");
+            this.btnApply.Content = Singleton<PcConfig>.Instance.GetString("apply");
+            this.ttName.Content = Singleton<PcConfig>.Instance.GetString("relay_name_tt");
+            this.ttNameFault.Content = Singleton<PcConfig>.Instance.GetString("invalid_value");
+            this.ttFailSafe.Content = Singleton<PcConfig>.Instance.GetString("failsafe_tt");
         }
 
         private void tbName_TextChanged(object sender, TextChangedEventArgs e)
@@ -60,7 +60,7 @@ namespace MD2400SA.Gui.Windows
             // One validation result drives the border template, the fault icon and the apply
             // button, so Apply is blocked while the name is invalid.
             bool valid = ValidationUtilities.ValidateTextEmpty(this.tbName.Text);
-            this.tbName.Template = this.FindResource(valid ? (object) "TextBoxTemplate" : (object) "TextBoxTemplateError") as ControlTemplate;
+            this.tbName.Template = this.FindResource(valid ? "TextBoxTemplate" : "TextBoxTemplateError") as ControlTemplate;
             this.imgName.Visibility = valid ? Visibility.Hidden : Visibility.Visible;
             this.btnApply.IsEnabled = valid;
         }

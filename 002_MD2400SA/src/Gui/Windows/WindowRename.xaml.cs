@@ -31,16 +31,16 @@ namespace MD2400SA.Gui.Windows
             // MaxLength limits only what the user types. An initial text longer than 28 characters
             // is kept.
             this.tbName.MaxLength = 28;
-            this.lblName.Content = (object) Singleton<PcConfig>.Instance.GetString("name");
-            this.btnApply.Content = (object) Singleton<PcConfig>.Instance.GetString("apply");
-            this.ttName.Content = (object) Singleton<PcConfig>.Instance.GetString("name_tt");
-            this.ttNameFault.Content = (object) Singleton<PcConfig>.Instance.GetString("invalid_value");
+            this.lblName.Content = Singleton<PcConfig>.Instance.GetString("name");
+            this.btnApply.Content = Singleton<PcConfig>.Instance.GetString("apply");
+            this.ttName.Content = Singleton<PcConfig>.Instance.GetString("name_tt");
+            this.ttNameFault.Content = Singleton<PcConfig>.Instance.GetString("invalid_value");
         }
 
         private void tbName_TextChanged(object sender, TextChangedEventArgs e)
         {
             bool valid = this.mValidation.Invoke(this.tbName.Text);
-            this.tbName.Template = this.FindResource(valid ? (object) "TextBoxTemplate" : (object) "TextBoxTemplateError") as ControlTemplate;
+            this.tbName.Template = this.FindResource(valid ? "TextBoxTemplate" : "TextBoxTemplateError") as ControlTemplate;
             this.imgName.Visibility = valid ? Visibility.Hidden : Visibility.Visible;
             this.btnApply.IsEnabled = valid;
         }
@@ -49,7 +49,7 @@ namespace MD2400SA.Gui.Windows
         {
             // Setting DialogResult closes a dialog opened with ShowDialog. NameValue is then read
             // by the caller.
-            this.DialogResult = new bool?(true);
+            this.DialogResult = true;
         }
     }
 }
