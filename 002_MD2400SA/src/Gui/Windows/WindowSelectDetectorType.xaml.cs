@@ -20,7 +20,7 @@ namespace MD2400SA.Gui.Windows
             this.mDetector = detector;
             this.cbDetectorType.DisplayMemberPath = "Name";
             foreach (MisaVia.Detector.DetectorType type in types)
-                this.cbDetectorType.Items.Add((object) type);
+                this.cbDetectorType.Items.Add(type);
             // The first type in the list is preselected.
             this.cbDetectorType.SelectedIndex = 0;
         }
@@ -28,9 +28,9 @@ namespace MD2400SA.Gui.Windows
         protected override void LanguageChanged(object sender)
         {
             this.Title = Singleton<PcConfig>.Instance.GetString("select_detector_type");
-            this.lblDetectorType.Content = (object) Singleton<PcConfig>.Instance.GetString("type");
-            this.btnApply.Content = (object) Singleton<PcConfig>.Instance.GetString("apply");
-            this.ttDetectorType.Content = (object) Singleton<PcConfig>.Instance.GetString("type_detector_tt");
+            this.lblDetectorType.Content = Singleton<PcConfig>.Instance.GetString("type");
+            this.btnApply.Content = Singleton<PcConfig>.Instance.GetString("apply");
+            this.ttDetectorType.Content = Singleton<PcConfig>.Instance.GetString("type_detector_tt");
         }
 
         private void btnApply_Click(object sender, RoutedEventArgs e)
