@@ -300,7 +300,7 @@ namespace MD2400SA.Gui.Windows
 
 		private void btnApply_Click(object sender, RoutedEventArgs e)
 		{
-            List<ModuleGui> addval = new List<ModuleGui>(mAddValues.ToList());
+            List<ModuleGui> addval = new List<ModuleGui>(mAddValues);
             // True when every chosen module has the identical module type, and only then were the
             // shared relay values edited in the editor. Mixed types in the same control group each
             // get their own defaults from UpdateValues instead. On an empty list Exists is false,
@@ -323,7 +323,7 @@ namespace MD2400SA.Gui.Windows
                     driverLine.PositionRelay = mOutputLine.PositionRelay;
                     for (int i = 0; i < mOutputLine.RelayValues.Count; i++) { driverLine.RelayValues[i] = mOutputLine.RelayValues[i]; }
                 }
-                else { driverLine.UpdateValues((ControlModule)driver.Module, true); }
+                else { driverLine.UpdateValues(driver.Module, true); }
 
                 mParameter.Drivers.Add(driverLine);
                 AddValueLines.Add(driverLine);
