@@ -228,8 +228,7 @@ namespace MD2400SA.Gui.Windows
                                     // The shift anchor keeps its state as the reference; every
                                     // other address in the range takes the anchor's state,
                                     // selected or cleared together.
-                                    bool found = mSelectionDetectors.Exists((t) => { return (int)t.Tag == mShiftFirst.Item2; });
-                                    ManageSelectionDirect(b, found);
+                                    ManageSelectionDirect(b, mSelectionDetectors.Exists((t) => { return (int)t.Tag == mShiftFirst.Item2; }));
                                 }
                             }
                         }
