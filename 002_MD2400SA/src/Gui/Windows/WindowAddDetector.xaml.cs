@@ -147,7 +147,7 @@ namespace MD2400SA.Gui.Windows
             List<int> addresses = new List<int>();
             // Addresses run from 1 to 254; only those reported free and valid in the chosen zone
             // get a tile.
-            for(int i = 1; i <= 254;i++)
+            for(int i = 1; i <= ParameterSA.MAX_ADDRESS_SOTERIA;i++)
             {
                 // Zone index is derived from the combo position plus one, not from the Zone
                 // number; this relies on the combo holding the zones in list order.
@@ -243,7 +243,7 @@ namespace MD2400SA.Gui.Windows
             ToolTip tt = new ToolTip();
             tt.Content = PcConfig.Instance.GetString("invalid_value");
             // Valid range for typed addresses is 1 to 254, matching the tile range.
-            bool valid = ValidationUtilities.ValidateNumber(tbStart.Text, 1, 254);
+            bool valid = ValidationUtilities.ValidateNumber(tbStart.Text, 1, ParameterSA.MAX_ADDRESS_SOTERIA);
             tbStart.Template = FindResource(valid ? "TextBoxTemplate" : "TextBoxTemplateError") as ControlTemplate;
             tbStart.ToolTip = valid ? null : tt;
         }
@@ -253,7 +253,7 @@ namespace MD2400SA.Gui.Windows
         {
             ToolTip tt = new ToolTip();
             tt.Content = PcConfig.Instance.GetString("invalid_value");
-            bool valid = ValidationUtilities.ValidateNumber(tbStop.Text, 1, 254);
+            bool valid = ValidationUtilities.ValidateNumber(tbStop.Text, 1, ParameterSA.MAX_ADDRESS_SOTERIA);
             tbStop.Template = FindResource(valid ? "TextBoxTemplate" : "TextBoxTemplateError") as ControlTemplate;
             tbStop.ToolTip = valid ? null : tt;
         }
