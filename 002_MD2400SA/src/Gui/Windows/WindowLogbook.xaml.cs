@@ -339,7 +339,7 @@ namespace MD2400SA.Gui.Windows
                         mOriginalValues.Clear();
                         // A picked date has time 00:00, so adding one day includes the whole stop
                         // day. The dates are sent even when the filter is off.
-                        List<Byte> packet = PcConfigSA.AskLogbook(filterOn, dpStart.SelectedDate.Value, dpStop.SelectedDate.Value.AddDays(1), 500, (Byte)0);
+                        List<Byte> packet = PcConfigSA.AskLogbook(filterOn, dpStart.SelectedDate.Value, dpStop.SelectedDate.Value.AddDays(1), 500, 0);
 
                         Singleton<PcConfig>.Instance.Serial.Send(packet, SCAN_DELAY, SCAN_RETRY, TimeOutCallBack, RetryCallBack);
 
