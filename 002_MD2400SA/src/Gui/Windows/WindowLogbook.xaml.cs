@@ -478,7 +478,7 @@ namespace MD2400SA.Gui.Windows
                     for (; j < values.Count; j++)
                     {
                         // Fits on with new header line                        
-                        if (height + rowHeight >= 880)
+                        if (height + rowHeight >= MD2400SA.Data.Constants.PRINT_HEIGHT)
                         {
                             // The row that does not fit starts the next page, below a fresh
                             // header.
