@@ -682,7 +682,7 @@ namespace MD2400SA.Gui.Windows
 				int zone = 0;
 				// Result label.
 				int i = mResult.Count - 1;
-				double height = 0, linew = 30;
+				double height = 0, lineHeight = 30;
 				if (mResult.Count(res => res.Visible == false) > 0 && MessageBox.Show(PcConfig.Instance.GetString("warning_detectortest_export_filter"), PcConfig.Instance.GetString("warning"), MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
 				{
 					visible_filter = true;
@@ -700,9 +700,9 @@ namespace MD2400SA.Gui.Windows
 				{
 					StackPanel page = new StackPanel();
 					page.Margin = new Thickness(10, 10, 10, 0);
-					StackPanel str = new StackPanel();
-					str.Orientation = Orientation.Horizontal;
-					str.Height = linew;
+					StackPanel headerRow = new StackPanel();
+					headerRow.Orientation = Orientation.Horizontal;
+					headerRow.Height = lineHeight;
 					// All has results but if filtered none is needed the first label.
 					if (sort == SortDetectorTest.ZONE && zone != mResult[i].Zone)
 					{
@@ -734,23 +734,23 @@ namespace MD2400SA.Gui.Windows
 					{
 						Border border = new Border();
 						border.Width = item.Item1;
-						border.Height = str.Height;
+						border.Height = headerRow.Height;
 						border.BorderBrush = new SolidColorBrush(Colors.Gray);
 						border.BorderThickness = new Thickness((first == true) ? 1 : 0, 1, 1, 1);
 						Label lbl = new Label();
 						lbl.Content = item.Item2;
 						lbl.Width = item.Item1;
-						lbl.Height = str.Height;
+						lbl.Height = headerRow.Height;
 						lbl.FontWeight = FontWeights.DemiBold;
 						lbl.VerticalContentAlignment = VerticalAlignment.Center;
 						lbl.HorizontalContentAlignment = HorizontalAlignment.Center;
 						border.Child = lbl;
-						str.Children.Add(border);
+						headerRow.Children.Add(border);
 						first = false;
 					}
-					page.Children.Add(str);
+					page.Children.Add(headerRow);
 					// Add 30 due to line "Report name" and line "Titles-Parameters".
-					height += linew;
+					height += lineHeight;
 					// Results labels.
 					while (i >= 0)
 					{
@@ -758,7 +758,7 @@ namespace MD2400SA.Gui.Windows
 						{
 							// A row is 30 units tall for each line of the report name, so a name
 							// of two lines takes 60.
-							double local_height = linew * mResult[i].NameReport.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length;
+							double local_height = lineHeight * mResult[i].NameReport.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length;
 							if (height + local_height >= 880)
 							{
 								break;
