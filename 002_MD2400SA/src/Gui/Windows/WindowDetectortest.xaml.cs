@@ -213,10 +213,10 @@ namespace MD2400SA.Gui.Windows
 										int detector = i2 * 4 + j2 + 1;
 										error = true;
 										sb.AppendLine($"{PcConfig.Instance.GetString("detector")} {detector}");
-										DetectorAnalog? free = mValues.FirstOrDefault((da) => da.Detector == detector && da.Zone == packet.Body[(int)BucketBrigadeGroup85.OFFSET_SMTD]);
-										if (free != null)
+										DetectorAnalog? detectorAnalog = mValues.FirstOrDefault((da) => da.Detector == detector && da.Zone == packet.Body[(int)BucketBrigadeGroup85.OFFSET_SMTD]);
+										if (detectorAnalog != null)
 										{
-											free.Marked = AnalogMarker.STILL_ALARM;
+											detectorAnalog.Marked = AnalogMarker.STILL_ALARM;
 										}
 									}
 								}
@@ -265,13 +265,13 @@ namespace MD2400SA.Gui.Windows
 						}
 					case (byte)BucketBrigade.READ_MAINTENANCE_DC78_AVERAGE_RANGE_ZONE_1:
 						{
-							DetectorRange? free = mRange.FirstOrDefault((r) => r.Zone == packet.Body[(int)BucketBrigadeGroup78.OFFSET_ZONE]);
-							if (free != null)
+							DetectorRange? range = mRange.FirstOrDefault((r) => r.Zone == packet.Body[(int)BucketBrigadeGroup78.OFFSET_ZONE]);
+							if (range != null)
 							{
 								// The range start and stop are read as two 16-bit values, each
 								// high byte then low byte, from body bytes 1/0 and 3/2.
-								free.Start = Utils.MergeValue(packet.Body[1], packet.Body[0]);
-								free.Stop = Utils.MergeValue(packet.Body[3], packet.Body[2]);
+								range.Start = Utils.MergeValue(packet.Body[1], packet.Body[0]);
+								range.Stop = Utils.MergeValue(packet.Body[3], packet.Body[2]);
 							}
 							break;
 						}
@@ -279,37 +279,37 @@ namespace MD2400SA.Gui.Windows
 						{
 							if (mStarted == true)
 							{
-								DetectorAnalog? free = mValues.FirstOrDefault((da) => da.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup69.OFFSET_DETECTOR_HIGH],
+								DetectorAnalog? detectorAnalog = mValues.FirstOrDefault((da) => da.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup69.OFFSET_DETECTOR_HIGH],
 									packet.Body[(int)BucketBrigadeGroup69.OFFSET_DETECTOR_LOW]) &&
 									da.Zone == packet.Body[(int)BucketBrigadeGroup69.OFFSET_ZONE]);
-								if (free != null)
+								if (detectorAnalog != null)
 								{
-									free.ScannedFault = false;
-									free.Visible = mField.CheckFilter(free);
+									detectorAnalog.ScannedFault = false;
+									detectorAnalog.Visible = mField.CheckFilter(detectorAnalog);
 
 									string analog = Encoding.ASCII.GetString(packet.Body.GetRange((int)BucketBrigadeGroup69.OFFSET_READ_ANALOG_PURPOSE1_1, 3).ToArray()).Trim(ProtocolConstants.TRIMCHARS);
 									// The analog reading arrives as three ASCII digits padded with
 									// trim characters. int.Parse throws if anything but digits
 									// remains.
-									free.SetAnalogValueLevel(int.Parse(analog), (int)packet.Body[(int)BucketBrigadeGroup69.OFFSET_SENSITIVITY], false);
-									free.AbsentProgram = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.ABSENT_PROGRAM);
-									free.Present = (Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], 0) ? PresentValue.YES : PresentValue.NO);
+									detectorAnalog.SetAnalogValueLevel(int.Parse(analog), (int)packet.Body[(int)BucketBrigadeGroup69.OFFSET_SENSITIVITY], false);
+									detectorAnalog.AbsentProgram = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.ABSENT_PROGRAM);
+									detectorAnalog.Present = (Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], 0) ? PresentValue.YES : PresentValue.NO);
 
-									if (free.Present == PresentValue.YES)
+									if (detectorAnalog.Present == PresentValue.YES)
 									{
-										free.IsolatorOpen = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.ISOLATOR_OPEN);
-										free.Drift = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.DRIFT);
+										detectorAnalog.IsolatorOpen = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.ISOLATOR_OPEN);
+										detectorAnalog.Drift = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.DRIFT);
 
 										// Not need to check if present == NOT_PROGRAM
-										if (free.AbsentProgram == false)
+										if (detectorAnalog.AbsentProgram == false)
 										{
-											free.Group = (int?)packet.Body[(int)BucketBrigadeGroup69.OFFSET_CIE_INTERVAL];
-											free.InAlarm = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.IN_ALARM);
-											free.TestAlarm = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.TEST_ALARM);
+											detectorAnalog.Group = (int?)packet.Body[(int)BucketBrigadeGroup69.OFFSET_CIE_INTERVAL];
+											detectorAnalog.InAlarm = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.IN_ALARM);
+											detectorAnalog.TestAlarm = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.TEST_ALARM);
 											// A byte of 0 means out of service; the flag is the
 											// inverse.
-											free.OutService = !Convert.ToBoolean(packet.Body[(int)BucketBrigadeGroup69.OFFSET_OUT_SERVICE]);
-											free.InTest = Convert.ToBoolean(packet.Body[(int)BucketBrigadeGroup69.OFFSET_IN_TEST]);
+											detectorAnalog.OutService = !Convert.ToBoolean(packet.Body[(int)BucketBrigadeGroup69.OFFSET_OUT_SERVICE]);
+											detectorAnalog.InTest = Convert.ToBoolean(packet.Body[(int)BucketBrigadeGroup69.OFFSET_IN_TEST]);
 
 											DetectortestResult? res = mResult.FirstOrDefault((dtr) => dtr.Zone == packet.Body[(int)BucketBrigadeGroup69.OFFSET_ZONE] &&
 												dtr.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup69.OFFSET_DETECTOR_HIGH], packet.Body[(int)BucketBrigadeGroup69.OFFSET_DETECTOR_LOW]));
@@ -318,11 +318,11 @@ namespace MD2400SA.Gui.Windows
 												// After confirmation, a new test alarm marks the
 												// result as re-alarmed, and that mark is cleared
 												// once the alarm drops.
-												if (res.Confirmed == true && res.ReAlarm == false && free.TestAlarm == true)
+												if (res.Confirmed == true && res.ReAlarm == false && detectorAnalog.TestAlarm == true)
 												{
 													res.ReAlarm = true;
 												}
-												else if (res.ReAlarm == true && free.TestAlarm == false)
+												else if (res.ReAlarm == true && detectorAnalog.TestAlarm == false)
 												{
 													res.ReAlarm = false;
 												}
@@ -367,12 +367,12 @@ namespace MD2400SA.Gui.Windows
 								// added. Sort() below reorders the list afterwards.
 								mResult[mResult.Count - 1].Visible = ucFilter.CheckValue(mResult[mResult.Count - 1]).Item2;
 
-								DetectorAnalog? free = mValues.FirstOrDefault((da) => da.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_HIGH],
+								DetectorAnalog? detectorAnalog = mValues.FirstOrDefault((da) => da.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_HIGH],
 									packet.Body[(int)BucketBrigadeGroup71.OFFSET_DETECTOR_LOW]) &&
 									da.Zone == packet.Body[(int)BucketBrigadeGroup71.OFFSET_ZONE]);
-								if (free != null)
+								if (detectorAnalog != null)
 								{
-									free.Marked = AnalogMarker.ALARM_ON;
+									detectorAnalog.Marked = AnalogMarker.ALARM_ON;
 									CheckDetectorTestCount();
 								}
 
@@ -393,12 +393,12 @@ namespace MD2400SA.Gui.Windows
 									dtr.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup73.OFFSET_DETECTOR_HIGH],
 									packet.Body[(int)BucketBrigadeGroup73.OFFSET_DETECTOR_LOW]))!.Confirmed = true;
 
-								DetectorAnalog? free = mValues.FirstOrDefault((da) => da.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup73.OFFSET_DETECTOR_HIGH],
+								DetectorAnalog? detectorAnalog = mValues.FirstOrDefault((da) => da.Detector == Utils.MergeValue(packet.Body[(int)BucketBrigadeGroup73.OFFSET_DETECTOR_HIGH],
 									packet.Body[(int)BucketBrigadeGroup73.OFFSET_DETECTOR_LOW]) &&
 									da.Zone == packet.Body[(int)BucketBrigadeGroup73.OFFSET_ZONE]);
-								if (free != null)
+								if (detectorAnalog != null)
 								{
-									free.Marked = AnalogMarker.ALARM_OFF;
+									detectorAnalog.Marked = AnalogMarker.ALARM_OFF;
 									CheckDetectorTestCount();
 								}
 							}
@@ -550,19 +550,19 @@ namespace MD2400SA.Gui.Windows
 		private void DoDetectorControl(int detector, int zone)
 		{
 			bool apply = false;
-			Zone? free_zone = PcConfig.Instance.Parameters.Zones.FirstOrDefault((z) => z.Number == zone);
-			if (free_zone != null)
+			Zone? parameterZone = PcConfig.Instance.Parameters.Zones.FirstOrDefault((z) => z.Number == zone);
+			if (parameterZone != null)
 			{
-				Detector? free_det = free_zone.Detectors.FirstOrDefault((d) => d.Address == detector);
-				if (free_det != null)
+				Detector? parameterDetector = parameterZone.Detectors.FirstOrDefault((d) => d.Address == detector);
+				if (parameterDetector != null)
 				{
-					Group? free_group = mControls.Groups.FirstOrDefault(g => g.Number == free_det.Group);
-					if (free_group != null && free_group.EvacDelayed == true)
+					Group? controlGroup = mControls.Groups.FirstOrDefault(g => g.Number == parameterDetector.Group);
+					if (controlGroup != null && controlGroup.EvacDelayed == true)
 					{
-						DetectorTestControlType? free_type = mControls.Types.FirstOrDefault((c) => c.DetectorType == free_det.Type.Image);
-						if (free_type != null && free_type.Enable == true)
+						DetectorTestControlType? controlType = mControls.Types.FirstOrDefault((c) => c.DetectorType == parameterDetector.Type.Image);
+						if (controlType != null && controlType.Enable == true)
 						{
-							free_type.SetReady = true;
+							controlType.SetReady = true;
 							apply = true;
 						}
 					}
@@ -632,9 +632,9 @@ namespace MD2400SA.Gui.Windows
 			// Called once per panel acknowledgement. Each call confirms the next selected,
 			// unconfirmed range. The null-forgiving access assumes there are never more
 			// acknowledgements than selected ranges.
-			DetectorRange? free = mRange.FirstOrDefault((r) => r.Selected == true && r.Confirmed == false);
-			free!.Confirmed = true;
-			free.Fault = fault;
+			DetectorRange? range = mRange.FirstOrDefault((r) => r.Selected == true && r.Confirmed == false);
+			range!.Confirmed = true;
+			range.Fault = fault;
 			// Acts only after every selected range has answered. If any range faulted, the healthy
 			// ones are stopped again; otherwise the PC side of the test starts.
 			if (mRange.Count((r) => r.Selected == true) == mRange.Count((r) => r.Confirmed == true && r.Selected == true))
