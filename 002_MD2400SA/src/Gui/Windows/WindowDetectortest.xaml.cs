@@ -291,7 +291,7 @@ namespace MD2400SA.Gui.Windows
 									// The analog reading arrives as three ASCII digits padded with
 									// trim characters. int.Parse throws if anything but digits
 									// remains.
-									detectorAnalog.SetAnalogValueLevel(int.Parse(analog), (int)packet.Body[(int)BucketBrigadeGroup69.OFFSET_SENSITIVITY], false);
+									detectorAnalog.SetAnalogValueLevel(int.Parse(analog), packet.Body[(int)BucketBrigadeGroup69.OFFSET_SENSITIVITY], false);
 									detectorAnalog.AbsentProgram = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.ABSENT_PROGRAM);
 									detectorAnalog.Present = (Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], 0) ? PresentValue.YES : PresentValue.NO);
 
@@ -303,7 +303,7 @@ namespace MD2400SA.Gui.Windows
 										// Not need to check if present == NOT_PROGRAM
 										if (detectorAnalog.AbsentProgram == false)
 										{
-											detectorAnalog.Group = (int?)packet.Body[(int)BucketBrigadeGroup69.OFFSET_CIE_INTERVAL];
+											detectorAnalog.Group = packet.Body[(int)BucketBrigadeGroup69.OFFSET_CIE_INTERVAL];
 											detectorAnalog.InAlarm = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.IN_ALARM);
 											detectorAnalog.TestAlarm = Utils.CheckBit(packet.Body[(int)BucketBrigadeGroup69.OFFSET_LEDS], (int)DetectorLeds.TEST_ALARM);
 											// A byte of 0 means out of service; the flag is the
