@@ -709,7 +709,7 @@ namespace MD2400SA.Gui.Windows
 						double size = 38;
 						// 880 is the usable page height in layout units. A page is closed before
 						// any row that would reach it.
-						if (height + size >= 880)
+						if (height + size >= Constants.PRINT_HEIGHT)
 						{
 							// This break ends the page loop with completed still false. It only
 							// works because height is reset to 0 on every new page.
@@ -759,7 +759,7 @@ namespace MD2400SA.Gui.Windows
 							// A row is 30 units tall for each line of the report name, so a name
 							// of two lines takes 60.
 							double local_height = lineHeight * mResult[i].NameReport.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length;
-							if (height + local_height >= 880)
+							if (height + local_height >= Constants.PRINT_HEIGHT)
 							{
 								break;
 							}
