@@ -125,7 +125,7 @@ namespace MD2400SA.Gui.Windows
                 da.ScannedFault = false;
                 string analog = Encoding.ASCII.GetString(packet.Body.GetRange((int)BucketBrigadeGroup69.OFFSET_READ_ANALOG_PURPOSE1_1, 3).ToArray()).Trim(ProtocolConstants.TRIMCHARS);
                 // Kept in the history: the state buttons and the detail window read it.
-                da.SetAnalogValueLevel(int.Parse(analog), (int)packet.Body[(int)BucketBrigadeGroup69.OFFSET_SENSITIVITY]);
+                da.SetAnalogValueLevel(int.Parse(analog), packet.Body[(int)BucketBrigadeGroup69.OFFSET_SENSITIVITY]);
                 da.AbsentProgram = Utils.CheckBit(leds, (int)DetectorLeds.ABSENT_PROGRAM);
                 da.Present = Utils.CheckBit(leds, 0) ? PresentValue.YES : PresentValue.NO;
                 if (da.Present == PresentValue.YES)
@@ -134,7 +134,7 @@ namespace MD2400SA.Gui.Windows
                     da.Drift = Utils.CheckBit(leds, (int)DetectorLeds.DRIFT);
                     if (!da.AbsentProgram)
                     {
-                        da.Group = (int?)packet.Body[(int)BucketBrigadeGroup69.OFFSET_CIE_INTERVAL];
+                        da.Group = packet.Body[(int)BucketBrigadeGroup69.OFFSET_CIE_INTERVAL];
                         da.InAlarm = Utils.CheckBit(leds, (int)DetectorLeds.IN_ALARM);
                         da.TestAlarm = Utils.CheckBit(leds, (int)DetectorLeds.TEST_ALARM);
                         // A byte of 0 means out of service.
