@@ -46,7 +46,7 @@ namespace MD2400SA.Gui.Windows
         {
             var packet = new IoPacket(e.Packet);
 
-            if (packet.Group == 0x55)
+            if (packet.Group == (byte)IoGroup.PcConfig)
             {
                 switch (packet.Code)
                 {

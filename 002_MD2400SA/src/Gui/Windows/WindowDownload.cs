@@ -92,7 +92,7 @@ namespace MD2400SA.Gui.Windows
         {
             IoPacket ioPacket = new IoPacket(e.Packet);
 
-            if (ioPacket.Group == 0x55)
+            if (ioPacket.Group == (byte)IoGroup.PcConfig)
             {
                 if (ioPacket.Code == 0x23)
                 {

@@ -212,7 +212,7 @@ namespace MD2400SA.Gui.Windows
 
                     // Only group 85 is handled. Other groups and other codes within it are ignored
                     // here.
-                    if (packet.Group == 85)
+                    if (packet.Group == (byte)IoGroup.PcConfig)
                     {
 
                         switch (packet.Code)

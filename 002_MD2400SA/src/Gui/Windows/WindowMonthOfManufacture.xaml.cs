@@ -113,7 +113,7 @@ namespace MD2400SA.Gui.Windows
         {
             IoPacket packet = new IoPacket(i.Packet);
             // Only group 85 replies are handled. Every other packet is ignored here.
-            if (packet.Group == 85)
+            if (packet.Group == (byte)IoGroup.PcConfig)
             {
                 switch (packet.Code)
                 {

@@ -44,7 +44,7 @@ namespace MD2400SA.Gui.Windows
         {
             IoPacket ioPacket = new IoPacket(i.Packet);
             // Every other packet is ignored, so only this group and code update the list.
-            if (ioPacket.Group != 85 || ioPacket.Code != 84)
+            if (ioPacket.Group != (byte)IoGroup.PcConfig || ioPacket.Code != 84)
                 return;
             // The central entry comes from the PC's own connection state and version, not from the
             // reply body.

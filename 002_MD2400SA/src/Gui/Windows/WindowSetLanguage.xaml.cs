@@ -36,7 +36,7 @@ namespace MD2400SA.Gui.Windows
         protected override void PacketReceived(object sender, SerialProtocolEventArgs i)
         {
             IoPacket packet = new IoPacket(i.Packet);
-            if (packet.Group == 0x55)
+            if (packet.Group == (byte)IoGroup.PcConfig)
                 switch (packet.Code)
                 {
                     case 0x56:

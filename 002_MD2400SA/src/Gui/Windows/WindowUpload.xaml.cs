@@ -81,7 +81,7 @@ namespace MD2400SA.Gui.Windows
 
             // 0x01 acknowledges the last value, and 0x6A is handled like a timeout. For 0x23, only
             // Body[0] == 0x12 moves on; any other body leaves the upload waiting.
-            if (ioPacket.Group == 0x55)
+            if (ioPacket.Group == (byte)IoGroup.PcConfig)
             {
                 switch (ioPacket.Code)
                 {

@@ -102,7 +102,7 @@ namespace MD2400SA.ProgramChiron.Gui.Windows
                     IoPacket pkg = new IoPacket(e.Packet);
 
                     // Packets outside group 0x55 are ignored.
-                    if (pkg.Group == 0x55)
+                    if (pkg.Group == (byte)IoGroup.PcConfig)
                     {
                         switch (pkg.Code)
                         {
