@@ -104,8 +104,7 @@ namespace MD2400SA.Gui.Windows
                     MaxWidth = sw.Width;
                     MaxHeight = sw.Height;
 
-                    // These are per-axis ratios (width, then height). Taking the
-                    // smaller keeps the aspect ratio so both axes fit.
+                    // Taking the smaller of the two ratios keeps the aspect ratio so both axes fit.
                     var ratioWidth = sw.Width / canvas_w;
                     var ratioHeight = sw.Height / canvas_h;
                     var scale = Math.Min(ratioWidth, ratioHeight);
@@ -121,8 +120,8 @@ namespace MD2400SA.Gui.Windows
                 }
             }
 
-            // useSharedScale stays true unless the fit scaling above was applied. Main windows always get
-            // the shared transform.
+            // useSharedScale stays true unless the fit scaling above was applied. Main windows
+            // always get the shared transform.
             if (useSharedScale)
             {
                 (Content as FrameworkElement).LayoutTransform = Constants.ScaleTransform;
