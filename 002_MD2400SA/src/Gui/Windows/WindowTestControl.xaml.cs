@@ -152,7 +152,8 @@ namespace MD2400SA.Gui.Windows
         private void MWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // This runs on the UI thread, so the queue and the serial link are only touched there.
-            if (!e.Cancelled)
+            // A pass that ended just before the window closed does not start another.
+            if (!e.Cancelled && !mWorker.CancellationPending)
             {
                 // If control message has been answered, send next.
                 if (Singleton<PcConfig>.Instance.Serial.PacketCount == 0)
