@@ -65,14 +65,18 @@ namespace MD2400SA.Gui.Windows
                         break;
                     case 0x43:
                         // The reply stores the year as an offset from 2000, so a body byte of 24
-                        // gives 2024. A zero month or day, or one out of range, makes the DateTime
-                        // constructor throw here.
-                        dtManual.SelectedDate = new DateTime(packet.Body[0] + 2000, packet.Body[1], packet.Body[2]);
-                        // The items were added as boxed ints, so the byte must be cast to int for
-                        // the selection to match. A value above 23 or 59 leaves the combo box with
-                        // no selection.
-                        cbHour.SelectedItem = (int)packet.Body[3];
-                        cbMinute.SelectedItem = (int)packet.Body[4];
+                        // gives 2024. A zero or out-of-range month, day, hour or minute, as from
+                        // an unset clock, keeps the date and time shown.
+                        try
+                        {
+                            var time = new DateTime(packet.Body[0] + 2000, packet.Body[1], packet.Body[2], packet.Body[3], packet.Body[4], 0);
+                            dtManual.SelectedDate = time.Date;
+                            cbHour.SelectedItem = time.Hour;
+                            cbMinute.SelectedItem = time.Minute;
+                        }
+                        catch (ArgumentOutOfRangeException)
+                        {
+                        }
                         break;
                 }
             }
