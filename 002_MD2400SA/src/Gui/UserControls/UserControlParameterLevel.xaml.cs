@@ -549,7 +549,8 @@ namespace MD2400SA.Gui.UserControls
 
         bool ChangeNameCheck()
         {
-            return !mLoading;
+            // With no level loaded there is no name to change.
+            return !mLoading && mLevel != null;
         }
 
         /// <summary>
@@ -583,7 +584,8 @@ namespace MD2400SA.Gui.UserControls
 
         private void cbFilterDetector_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (cbFilterDetector.SelectedIndex != -1)
+            // With no level loaded there is no level to fill candidates for.
+            if (cbFilterDetector.SelectedIndex != -1 && mLevel != null)
             {
                 (cbFilterDetector.SelectedItem as ValueFilter<Detector, int>).FillFilter();
             }
